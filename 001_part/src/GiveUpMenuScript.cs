@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses MenuScript behaviour unchanged.
+/// </summary>
+public class GiveUpMenuScript : MenuScript {
+}

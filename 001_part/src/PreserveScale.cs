@@ -1,0 +1,63 @@
+using UnityEngine;
+
+
+/// <summary>
+/// Counter-scales this object against its parent's scale so its apparent size stays constant.
+/// </summary>
+[ExecuteInEditMode]
+public class PreserveScale : MonoBehaviour
+{
+    [SerializeField] private bool initialized = false;
+    [SerializeField] private Vector3 savedScale;
+    [SerializeField] private float parentSavedScale;
+    private Transform cachedTransform;
+
+    private float currentParentScale, currentModifier;
+
+    private void Awake()
+    {
+        cachedTransform = transform;
+        Update();
+    }
+
+    // Reverse changes to the local scale
+    private void Update()
+    {
+        if (cachedTransform == null) { cachedTransform = transform; }
+
+        // In the editor outside play mode the saved scales are refreshed every frame, so edits
+        // there become the new baseline.
+        if (((Application.isEditor && (!Application.isPlaying)) || (!initialized)))
+        {
+            this.initialized = true;
+            savedScale = cachedTransform.localScale;
+
+            if (cachedTransform.parent)
+            {
+                // Squared magnitude of the parent scale is the reference, not its components; a
+                // uniform doubling gives a ratio of 4, not 2.
+                parentSavedScale = cachedTransform.parent.localScale.sqrMagnitude;
+            }
+            else if (parentSavedScale != 0f)
+            {
+                parentSavedScale = 1f;
+            }
+        } else
+        {
+            if (cachedTransform.parent)
+            {
+                currentParentScale = cachedTransform.parent.localScale.sqrMagnitude;
+            }
+            else
+            {
+                currentParentScale = 1f;
+            }
+
+            // Divides by zero if the parent's saved scale was zero.
+            currentModifier = currentParentScale / (float)this.parentSavedScale;
+
+            cachedTransform.localScale = savedScale / currentModifier;
+
+        }
+    }
+}

@@ -1,0 +1,18 @@
+// Stand-in for the studio's main-menu video ad helper: no video is ever available; results are logged.
+using RGPlugins.Utilities;
+
+namespace RGAdWaterfall.Scipt
+{
+	public static class RGMainMenuAdSDK
+	{
+		public static bool isVideoAdAvail = false;
+
+		/// <summary>
+		/// The handler the store hands to a video reward request.
+		/// </summary>
+		public static void onExtAdSuccessEvent(RGAdMediationResult result)
+		{
+			RGPluginsLogs.Log("Main menu video ad " + (result.IsSuccess ? "succeeded" : "failed") + " : Placement : " + result.Placement + " Amount : " + result.RewardAmount);
+		}
+	}
+}

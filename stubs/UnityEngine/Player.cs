@@ -1,0 +1,100 @@
+// The stand-in player's public face, for the start and the tests: register the scene table, load the first
+// scene, run frames, deliver taps and keys, and read the text the screen shows (the active labels).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+
+namespace UnityEngine
+{
+	public static class Player
+	{
+		public const float FrameTime = 1f / 30f;
+
+		/// <summary>Clears every object, the scene table, the clock and input, for a fresh start.</summary>
+		public static void Reset() { Engine.Reset(); Engine.exceptions.Clear(); }
+
+		/// <summary>A scene of the table: its builder makes the scene's root objects and components.</summary>
+		public static void RegisterScene(string name, Action build)
+		{
+			if (!Engine.scenes.ContainsKey(name)) Engine.sceneOrder.Add(name);
+			Engine.scenes[name] = build;
+		}
+
+		/// <summary>A prefab of the table, by the name or Resources path the code loads it under.</summary>
+		public static void RegisterPrefab(string name, Func<GameObject> build) { Engine.prefabBuilders[name] = build; }
+
+		public static GameObject Prefab(string name) { return Engine.Prefab(name); }
+
+		public static void Load(string scene) { Engine.RequestLoad(scene, false); }
+
+		public static bool HasQuit { get { return Engine.quit; } }
+		public static IReadOnlyList<Exception> Exceptions { get { return Engine.exceptions; } }
+
+		public static void Frame() { if (!Engine.quit) Engine.Frame(FrameTime); }
+
+		/// <summary>Runs frames of 1/30 s for the given game time, or until the application quits.</summary>
+		public static void Step(float seconds)
+		{
+			int frames = Math.Max(1, (int)Math.Ceiling(seconds / FrameTime - 1e-4));
+			for (int i = 0; i < frames && !Engine.quit; i++) Engine.Frame(FrameTime);
+		}
+
+		/// <summary>The full path of an object, from its root.</summary>
+		public static string PathOf(GameObject go)
+		{
+			var parts = new List<string>();
+			for (Transform t = go.transform; t != null; t = t.parent) parts.Insert(0, t.name);
+			return string.Join("/", parts);
+		}
+
+		/// <summary>An active object by name or by the end of its path ("Menu/Button").</summary>
+		public static GameObject Find(string path)
+		{
+			string want = "/" + path.Trim('/');
+			return Engine.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && ("/" + PathOf(g)).EndsWith(want, StringComparison.Ordinal));
+		}
+
+		/// <summary>Does what the UI camera does for a tap: press, release and click on the object, then a frame.</summary>
+		public static bool Tap(string path)
+		{
+			GameObject go = Find(path);
+			if (!go) { Debug.Log("[Player] nothing to tap at " + path); return false; }
+			Camera cam = Camera.main;
+			Input.Press(cam ? cam.WorldToScreenPoint(go.transform.position) : new Vector3(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f, 0f));
+			Engine.Send(go, "OnPress", true);
+			if (go) Engine.Send(go, "OnPress", false);
+			if (go) Engine.Send(go, "OnClick", null);
+			Frame();
+			return true;
+		}
+
+		/// <summary>A key pressed for one frame and released the next (Escape is the phone's back button).</summary>
+		public static void Key(KeyCode key)
+		{
+			Input.PressKey(key);
+			Frame();
+			Frame();
+		}
+		public static void Key(string name) { Key((KeyCode)Enum.Parse(typeof(KeyCode), name, true)); }
+
+		/// <summary>The text the screen shows: each active label's text with its object's path.</summary>
+		public static string Screen()
+		{
+			var sb = new StringBuilder();
+			foreach (GameObject go in Engine.SceneObjects().Where(g => g.activeInHierarchy))
+			{
+				foreach (Component c in go.components)
+				{
+					string type = c.GetType().Name;
+					if (type != "UILabel" && type != "tk2dTextMesh") continue;
+					if (c is Behaviour b && !b.enabled) continue;
+					object text = c.GetType().GetProperty("text")?.GetValue(c) ?? c.GetType().GetField("text")?.GetValue(c);
+					if (text is string s && s.Length > 0) sb.Append(PathOf(go)).Append(": ").Append(s.Replace("\n", " / ")).Append('\n');
+				}
+			}
+			return sb.ToString();
+		}
+	}
+}

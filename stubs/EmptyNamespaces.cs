@@ -21,5 +21,6 @@ namespace GameAnalyticsSDK { internal static class NamespaceMarker { } }
 namespace Fabric { internal static class NamespaceMarker { } }
 namespace RGPlugins.ADClassSpecifics { internal static class NamespaceMarker { } }
 namespace RGPlugins.AdGUI.People { internal static class NamespaceMarker { } }
+namespace RGAdWaterfall.Scipt { internal static class NamespaceMarker { } }
 namespace UnityEngine.UI { internal static class NamespaceMarker { } }
 namespace UnityEngine.SocialPlatforms { internal static class NamespaceMarker { } }

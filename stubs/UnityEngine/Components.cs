@@ -134,10 +134,14 @@ namespace UnityEngine
 		public int[] triangles = new int[0];
 		public Color[] colors = new Color[0];
 		public int vertexCount { get { return vertices.Length; } }
+		Bounds? boundsSet;
+		/// <summary>Set bounds are kept; otherwise they enclose the vertices.</summary>
 		public Bounds bounds
 		{
+			set { boundsSet = value; }
 			get
 			{
+				if (boundsSet.HasValue) return boundsSet.Value;
 				if (vertices.Length == 0) return new Bounds(Vector3.zero, Vector3.zero);
 				var b = new Bounds(vertices[0], Vector3.zero);
 				foreach (Vector3 v in vertices) b.Encapsulate(v);

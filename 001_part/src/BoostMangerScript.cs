@@ -243,7 +243,7 @@ public class BoostMangerScript : MonoBehaviour
 			MainControlScript mainControl = MainControlScript.Instance;
 
             // The counts sent are taken after this use has been subtracted.
-            Plugins.m.LogMetricOBMELIA2(
+            Plugins.m.LogMetricGPC2(
                 "Hunt_Duck_Call_Used",
                 MiniGameManager.m.currentWeaponData["Display Name"],
                 GetBoostCount(DuckBoostFXType.NoReload).ToString(),

@@ -100,7 +100,7 @@ public class EventData
             if (prerequisitesRemaining.Count > 0 && InternetChecker.dateTimeNow > nextPrereqUpdateTime)
             {
                 nextPrereqUpdateTime = InternetChecker.dateTimeNow.AddSeconds(10f + UnityEngine.Random.value);
-                prerequisitesRemaining = ToolHelper.GetPrerequisitesNeeded(data.ID);
+                prerequisitesRemaining = ToolHelper.GetPrerequisitesNeeded(data.ID, false);
             }
             if (prerequisitesRemaining.Count > 0)
                 return false;
@@ -169,7 +169,7 @@ public class EventData
 
                     MainControlScript.Save();//give rewards saves game...
 
-                    SplashDooberScript.QueueSplashDoobers(rewardsData);
+                    SplashDooberScript.QueueSplashDoobers(rewardsData, null);
 
                     SerializableSortedStrings placeableObject = null;
                     int placeableObjectAmount = 0;
@@ -215,7 +215,7 @@ public class EventData
                     // The currency form of the metric is used only when a soft or hard currency
                     // reward was found; the last one wins.
                     if (currencyTypeAmount > 0)
-                        Plugins.m.LogMetricOBMELIA2("Live_Event_Collect_Reward",
+                        Plugins.m.LogMetricGPC2("Live_Event_Collect_Reward",
                             data["Display Name"],
                             "Reward " + rewardNumber,
                             placeableObject != null ? placeableObject["Display Name"] : null, placeableObjectAmount.ToString(),
@@ -229,7 +229,7 @@ public class EventData
                             currencyType,
                             currencyTypeAmount);
                     else
-                        Plugins.m.LogMetricOBMELIA2("Live_Event_Collect_Reward", data["Display Name"], "Reward " + rewardNumber, placeableObject != null ? placeableObject["Display Name"] : null, placeableObjectAmount.ToString(), null, null, null, null,
+                        Plugins.m.LogMetricGPC2("Live_Event_Collect_Reward", data["Display Name"], "Reward " + rewardNumber, placeableObject != null ? placeableObject["Display Name"] : null, placeableObjectAmount.ToString(), null, null, null, null,
                         MainControlScript.Instance.PlayerXP.ToString(), MainControlScript.Instance.PlayerLevel.ToString(), "Source");
 
                     string[] rightButton = null;
@@ -290,7 +290,7 @@ public class EventData
     public void OnMainControlScriptInitialized()
     {
         currencyData = MainControlScript.Instance.EventCurrencies.FirstOrDefault(a => a.ID == data["Currency Type"]);
-        prerequisitesRemaining = ToolHelper.GetPrerequisitesNeeded(data.ID);
+        prerequisitesRemaining = ToolHelper.GetPrerequisitesNeeded(data.ID, false);
         UpdatePlayerLevelRequirement();
     }
 

@@ -11,7 +11,7 @@ public class EventMapLocation : MonoBehaviour
 
     ObmeliaBtn myBtn;
 
-    EventData eventData;
+    internal EventData eventData;
     ViewableItem characterData;
     GameObject building;
     ddBuilding buildingDD;

@@ -341,7 +341,7 @@ public class EventStartMenu : MenuScript {
         }
 
         MainControlScript control = MainControlScript.Instance;
-        Plugins.m.LogMetricOBMELIA2("Live_Event", mCurrentEvent.data["Display Name"], "Start", null, null, null, null, null, null
+        Plugins.m.LogMetricGPC2("Live_Event", mCurrentEvent.data["Display Name"], "Start", null, null, null, null, null, null
             , control.PlayerXP.ToString(), control.PlayerLevel.ToString(), null);
 	}
 
@@ -429,7 +429,7 @@ public class EventStartMenu : MenuScript {
         if (!String.IsNullOrEmpty(RGA_Param_1))
         {
             MainControlScript control = MainControlScript.Instance;
-            Plugins.m.LogMetricOBMELIA2("Live_Event_Tap", mCurrentEvent.data["Display Name"], RGA_Param_1, null, null, null, null, null, null
+            Plugins.m.LogMetricGPC2("Live_Event_Tap", mCurrentEvent.data["Display Name"], RGA_Param_1, null, null, null, null, null, null
                 , control.PlayerXP.ToString(), control.PlayerLevel.ToString(), null);
         }
 
@@ -456,7 +456,7 @@ public class EventStartMenu : MenuScript {
         openStoreMenuOnCloseNow = true;
         CloseButton();
         MainControlScript control = MainControlScript.Instance;
-        Plugins.m.LogMetricOBMELIA2("Live_Event_Click", "Event_Store", null, null, null, null, null, null, null
+        Plugins.m.LogMetricGPC2("Live_Event_Click", "Event_Store", null, null, null, null, null, null, null
             , control.PlayerXP.ToString(), control.PlayerLevel.ToString(), null);
     }
 

@@ -89,7 +89,7 @@ public class ExpansionMenuScript : MenuScript {
 			 new System.Action<bool>( (bool purchased) => {
 			
                 //delay this so that the click is not passed beyond (destroyed scale bar can't receive clicks....so it triggers onpress on the object behind and then reopens a new menu...
-                this.InvokeOBMELIA(0,()=> { closeOnGetEscapeKeyUp = closeOnGetEscapeKeyUpDefault; } );
+                this.InvokeGPC(0,()=> { closeOnGetEscapeKeyUp = closeOnGetEscapeKeyUpDefault; } );
 
 				CloseButton();
 
@@ -131,7 +131,7 @@ public class ExpansionMenuScript : MenuScript {
 
 			//Timer SpeedUp
 			TimerSpeedUpMenu.Ref.OpenMenu(expansion.constructionFinishTime, (minutes)=>{ 
-				Plugins.m.LogMetricOBMELIA2("Speed_Up", "Expansion Clearing",  expansion.data["Display Name"], (string)TimerSpeedUpMenu.Ref.lastSpeedUpUsed["Display Name"], null, null, null, null, null, MainControlScript.Instance.PlayerXP.ToString(), MainControlScript.Instance.PlayerLevel.ToString(), null);
+				Plugins.m.LogMetricGPC2("Speed_Up", "Expansion Clearing",  expansion.data["Display Name"], (string)TimerSpeedUpMenu.Ref.lastSpeedUpUsed["Display Name"], null, null, null, null, null, MainControlScript.Instance.PlayerXP.ToString(), MainControlScript.Instance.PlayerLevel.ToString(), null);
 				// The speed-up menu has moved the finish time earlier by now, so it is written
 				// back under the same key and saved.
 				Client.SetString(string.Format("Expansion_{0}_{1}",expansion.dec.uniqueId, "FinishTime"), expansion.constructionFinishTime.time.Ticks.ToString());
@@ -139,7 +139,7 @@ public class ExpansionMenuScript : MenuScript {
 			}, () => { 
                 
                 //delay this so that the click is not passed beyond (destroyed scale bar can't receive clicks....so it triggers onpress on the object behind and then reopens a new menu...
-                this.InvokeOBMELIA(0,()=> { closeOnGetEscapeKeyUp = closeOnGetEscapeKeyUpDefault; } );
+                this.InvokeGPC(0,()=> { closeOnGetEscapeKeyUp = closeOnGetEscapeKeyUpDefault; } );
 			});
 		});
 
@@ -155,7 +155,7 @@ public class ExpansionMenuScript : MenuScript {
 			//Complete Now
 			TimerSpeedUpMenu.Ref.OpenMenuDynamicPrices (expansion.constructionFinishTime,  (minutes)=>{ 
 
-				Plugins.m.LogMetricOBMELIA2("Complete_Now", "Land_Expansion",  expansion.data["Display Name"], null, null, null, null, null, null, MainControlScript.Instance.PlayerXP.ToString(), MainControlScript.Instance.PlayerLevel.ToString(), "Sink", TimerSpeedUpMenu.Ref.dynamicPriceCurrencyType, TimerSpeedUpMenu.Ref.lastCompleteNowCost);
+				Plugins.m.LogMetricGPC2("Complete_Now", "Land_Expansion",  expansion.data["Display Name"], null, null, null, null, null, null, MainControlScript.Instance.PlayerXP.ToString(), MainControlScript.Instance.PlayerLevel.ToString(), "Sink", TimerSpeedUpMenu.Ref.dynamicPriceCurrencyType, TimerSpeedUpMenu.Ref.lastCompleteNowCost);
 				// Same persistence as a speed-up; the finished time is picked up by
 				// ExpansionScript.Update on its next frame.
 				Client.SetString(string.Format("Expansion_{0}_{1}",expansion.dec.uniqueId, "FinishTime"), expansion.constructionFinishTime.time.Ticks.ToString());
@@ -165,7 +165,7 @@ public class ExpansionMenuScript : MenuScript {
 
                 //delay this so that the click is not passed beyond (destroyed scale bar can't receive clicks....so it triggers onpress on the object behind and then reopens a new menu...
 
-                this.InvokeOBMELIA(0,()=> { closeOnGetEscapeKeyUp = closeOnGetEscapeKeyUpDefault; } );
+                this.InvokeGPC(0,()=> { closeOnGetEscapeKeyUp = closeOnGetEscapeKeyUpDefault; } );
 			});
 		});
 		

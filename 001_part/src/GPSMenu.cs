@@ -82,7 +82,7 @@ public class GPSMenu : MenuScript {
 				gameObject.SetActive(true);
 
 				//delay so the event above doesn't read the same GetKeyDown or GetKeyUp
-				this.InvokeOBMELIA(0,()=>{  closeOnGetEscapeKeyUp = closeOnGetEscapeKeyUpDefault; });
+				this.InvokeGPC(0,()=>{  closeOnGetEscapeKeyUp = closeOnGetEscapeKeyUpDefault; });
 	
 			});
     }

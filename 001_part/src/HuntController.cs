@@ -2272,7 +2272,7 @@ public class HuntController : MenuController
 
                 //Log Metric
                 MainControlScript mcs = MainControlScript.Instance;
-                Plugins.m.LogMetricOBMELIA2("Hunt_Reward"
+                Plugins.m.LogMetricGPC2("Hunt_Reward"
                     , MiniGameManager.m.currentMiniGameData["Display Name"].Replace(' ', '_')
                     , MiniGameManager.m.currentWeaponData["Display Name"]
 	                , rewardUiProps2["Display Name"]
@@ -2735,7 +2735,7 @@ public class HuntController : MenuController
             Vector3 endPos = Vector3.zero;
             Vector3 startScale = gameOverUi.localScale;
             Vector3 endScale = startScale * 3;
-            this.InvokeRepeatingOBMELIA(0, animDurations, () =>
+            this.InvokeRepeatingGPC(0, animDurations, () =>
             {
                 // The banner animation uses realtime, so it runs even if the time scale changes.
                 gameOverUi.localPosition = Vector3.Lerp(startPos, endPos, Mathf.Clamp01((Time.realtimeSinceStartup - animStartTime) / animTime));
@@ -2747,13 +2747,13 @@ public class HuntController : MenuController
         //  ANIMATE SCREEN = BOOST UI
         //
         Transform boostUi = BoostMangerScript.m.boostUi.transform;
-        this.InvokeRepeatingOBMELIA(0, animDurations, () =>
+        this.InvokeRepeatingGPC(0, animDurations, () =>
         {
             boostUi.Translate(new Vector3(-1, -1) * 0.5f * Time.deltaTime);
         });
         // ANIMATE SCREEN - Camera under bottom of screen
         Transform bottomRight = transform.FindChild("Hunting UI/SnapRight");
-        this.InvokeRepeatingOBMELIA(0, animDurations, () =>
+        this.InvokeRepeatingGPC(0, animDurations, () =>
         {
             bottomRight.Translate(new Vector3(1, -1) * 0.5f * Time.deltaTime);
         });
@@ -2763,7 +2763,7 @@ public class HuntController : MenuController
         //
         Vector3 HandEndPos = new Vector3(325, 220f, 0);
         Vector3 HandStartPos = HuntController.m.weaponNode.localEulerAngles;
-        this.InvokeRepeatingOBMELIA(0, animDurations, () =>
+        this.InvokeRepeatingGPC(0, animDurations, () =>
         {
             HuntController.m.weaponNode.localEulerAngles = Vector3.Lerp(HandStartPos, HandEndPos, Mathf.Clamp01((Time.realtimeSinceStartup - animStartTime) / animDurations));
         });
@@ -2774,7 +2774,7 @@ public class HuntController : MenuController
         //
         //  TIME IS UP, PROCEED TO RESULTS SCREEN
         //
-        this.InvokeOBMELIA(animDurations + 1.5f, () =>
+        this.InvokeGPC(animDurations + 1.5f, () =>
         {
             ChangeState(HuntState.results);
         });
@@ -2820,7 +2820,7 @@ public class HuntController : MenuController
                     {
 						//Log Analytics
 						MainControlScript mcs = MainControlScript.Instance;
-						Plugins.m.LogMetricOBMELIA2("Hunt_Pause"
+						Plugins.m.LogMetricGPC2("Hunt_Pause"
                                            	,MiniGameManager.m.currentMiniGameData["Display Name"].Replace(' ','_')
                                             ,MiniGameManager.m.currentWeaponData["Display Name"]
                                             ,"Resume"
@@ -2864,7 +2864,7 @@ public class HuntController : MenuController
                     if (state == HuntState.pause)
                     {
                         MainControlScript mcs = MainControlScript.Instance;
-                        Plugins.m.LogMetricOBMELIA2("Hunt_Pause"
+                        Plugins.m.LogMetricGPC2("Hunt_Pause"
                             , MiniGameManager.m.currentMiniGameData["Display Name"].Replace(' ','_')
                             , MiniGameManager.m.currentWeaponData["Display Name"]
                             , "Return_To_Town"
@@ -2880,7 +2880,7 @@ public class HuntController : MenuController
                     else
                     {
                         MainControlScript mcs = MainControlScript.Instance;
-                        Plugins.m.LogMetricOBMELIA2("PreHunt_Screen"
+                        Plugins.m.LogMetricGPC2("PreHunt_Screen"
                             , "Back"
                             , null
                             , null
@@ -2908,7 +2908,7 @@ public class HuntController : MenuController
                     {
 						//Log Analytics
 						MainControlScript mcs = MainControlScript.Instance;
-						Plugins.m.LogMetricOBMELIA2("PreHunt_Screen"
+						Plugins.m.LogMetricGPC2("PreHunt_Screen"
                                            	, "Leaderboad"
                                             , null
                                             , null
@@ -2938,14 +2938,14 @@ public class HuntController : MenuController
                         btnResultsContextual.SetText("CONTINUE");
 
                         if (Tutorial.activeTutorial)
-                            Plugins.m.LogMetricOBMELIA("FTUE", new string[] {
+                            Plugins.m.LogMetricGPC("FTUE", new string[] {
                                 "Jase_Conv_Collect",
                                 "FTUE_3"});
                     }
                     break;
                 case "Results_Continue":
                     if (Tutorial.activeTutorial)
-                        Plugins.m.LogMetricOBMELIA("FTUE", new string[] {
+                        Plugins.m.LogMetricGPC("FTUE", new string[] {
                                 "Jase_Conv_Continue",
                                 "FTUE_3"});
                     DoCollectGameOver();
@@ -2957,7 +2957,7 @@ public class HuntController : MenuController
 					// time plus the configured minutes, so quitting early still counts as a play.
 					Client.SetString(string.Format("MiniGame_NextPlayTime_{0}",miniGameData.ID), InternetChecker.dateTimeNow.AddMinutes(miniGameData["Replay Cooldown Minutes"].Float()).Ticks.ToString());
 						
-					Plugins.m.LogMetricOBMELIA2("Start_Hunt"
+					Plugins.m.LogMetricGPC2("Start_Hunt"
 						,MiniGameManager.m.currentMiniGameData["Display Name"].Replace(' ','_')
 						,MiniGameManager.m.currentWeaponData["Display Name"]
 						,null
@@ -2970,7 +2970,7 @@ public class HuntController : MenuController
 						,mcs.PlayerLevel.ToString()
 						,null);
 						
-					Plugins.m.LogMetricOBMELIA2("PreHunt_Screen"
+					Plugins.m.LogMetricGPC2("PreHunt_Screen"
 						,"Start_Hunt"
 						,null
 						,null

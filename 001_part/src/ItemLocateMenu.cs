@@ -52,7 +52,7 @@ public class ItemLocateMenu : MenuScript
 		{
 		case "Task":
 			{
-				canDoIt	= TasksMenuScript.CanPlayerDoTask (locationWhereItemCanBe);
+				canDoIt	= TasksMenuScript.CanPlayerDoTask (locationWhereItemCanBe, false);
 				break;
 			}
 		case "Quest":
@@ -415,7 +415,7 @@ public class ItemLocateMenu : MenuScript
 
 					if (ddChar.modelActive)
 					{
-						MainControlScript.Instance.camLookHere (ddChar.transform.position, isDD: true);
+						MainControlScript.Instance.camLookHere (ddChar.transform.position, lerpHere: true);
 						yield return GameUtil.surrogateMono.StartCoroutine (MainControlScript.Instance.WaitForCamLookLerpToFinishCR ());
 					}
 
@@ -451,7 +451,7 @@ public class ItemLocateMenu : MenuScript
 
 				if (trans != null)
 				{
-					MainControlScript.Instance.camLookHere (trans.position, isDD: true);
+					MainControlScript.Instance.camLookHere (trans.position, lerpHere: true);
 					yield return GameUtil.surrogateMono.StartCoroutine (MainControlScript.Instance.WaitForCamLookLerpToFinishCR ());
 				}
 				if (quest != null)
@@ -512,7 +512,7 @@ public class ItemLocateMenu : MenuScript
 					}
 				}
 
-				MainControlScript.Instance.camLookHere (building.sceneObject.transform.position, isDD: true);
+				MainControlScript.Instance.camLookHere (building.sceneObject.transform.position, lerpHere: true);
 				yield return GameUtil.surrogateMono.StartCoroutine (MainControlScript.Instance.WaitForCamLookLerpToFinishCR ());
 
 				if (building.underConstruction)
@@ -582,7 +582,7 @@ public class ItemLocateMenu : MenuScript
 				// A task is listed if it is a character task or the player can do it, counting
 				// temporary tasks from accepted quests.
 				if (!Rewards.allCharacterTasks.Contains (locationWhereItemCanBe) &&
-					!TasksMenuScript.CanPlayerDoTask (locationWhereItemCanBe, questTempTasks: QuestManager.GetAllQuestsTemporaryTasks (QuestState.accepted)))
+					!TasksMenuScript.CanPlayerDoTask (locationWhereItemCanBe, false, tempTasksToAddToCheck: QuestManager.GetAllQuestsTemporaryTasks (QuestState.accepted)))
 					return null;
 				break;
 			}

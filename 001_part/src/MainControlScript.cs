@@ -733,7 +733,7 @@ public class MainControlScript : MonoBehaviour
     /// <summary>
     /// The instant path places the camera with the same 0.707 distance rule as the smooth path.
     /// </summary>
-    public void camLookHere(Vector3 targPos, bool lerpHere, bool keepCurrentHeight = true)
+    public void camLookHere(Vector3 targPos, bool lerpHere = true, bool keepCurrentHeight = true)
     {
         if (lerpHere)
         {

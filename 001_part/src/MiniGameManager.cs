@@ -102,7 +102,7 @@ public class MiniGameManager : MonoBehaviour
 		
 		// The load chain is 0LoadMiniGame, then the mini game level added, then Hunting added,
 		// each step starting from LoadingFinished.
-		LoadingScreenScript.LoadLevel("0LoadMiniGame",promptUser : true,MyLoadFunction: () => { LoadingFinished("0LoadMiniGame"); });
+		LoadingScreenScript.LoadLevel("0LoadMiniGame",delayHiding : true,OnLoadedLevelCallback: () => { LoadingFinished("0LoadMiniGame"); });
 	}
 	
 	public string getWeaponStat(string prefabName, string propertyName)
@@ -204,7 +204,7 @@ public class MiniGameManager : MonoBehaviour
 		if(mainCam != null)
 			mainCam.SetActive(true);
 
-		LoadingScreenScript.LoadLevel(postGameLevelName,promptUser : true);
+		LoadingScreenScript.LoadLevel(postGameLevelName,delayHiding : true);
 	}
 	
 	private void checkTwoCameras()

@@ -8,7 +8,7 @@ public partial class ParkSceneTutorial : MonoBehaviour
 	/// Runs once as a coroutine; does nothing unless steps 1 and 2 are done, step 3 is not, and
 	/// neither loot-quest flag is set.
 	/// </summary>
-	IEnumerator Start()
+	IEnumerator Tutorial_SubmitItem3()
 	{
 		if(Client.GetBool("tutorialComplete_Tutorial_SubmitItem1") && Client.GetBool("tutorialComplete_Tutorial_SubmitItem2") && !Client.GetBool("tutorialComplete_Tutorial_SubmitItem3") && !Client.GetBool("acceptLootQuestCompleted") && !Client.GetShowFirstTimeClickOnLooterButton()
 		)

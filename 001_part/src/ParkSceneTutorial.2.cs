@@ -88,11 +88,11 @@ public partial class ParkSceneTutorial : MonoBehaviour
             // log the balance after buying; e.g. 50 held and a cost of 20 logs 30.
             var currentCurrency = mainControl.GetCurrency(currencyType) - itemCost;
 
-            Plugins.m.LogMetricOBMELIA2("FTUE", "Buy_Duck_Call_Factory",
+            Plugins.m.LogMetricGPC2("FTUE", "Buy_Duck_Call_Factory",
                                     "FTUE_1", null, null, null, null, null, null, null, null,
                                     "Sink", currencyType, itemCost, null, currentCurrency);
             // Scrolling is turned back on after a short delay rather than immediately.
-            this.InvokeOBMELIA(0.1f, () => {
+            this.InvokeGPC(0.1f, () => {
                 storeDragPanel.enabled = true;
             });
         };
@@ -294,7 +294,7 @@ public partial class ParkSceneTutorial : MonoBehaviour
             park.CharUnlockMenu.OpenMenu(ddCharacter2);
         }
 
-        Plugins.m.LogMetricOBMELIA("Tutorial", "Altevex_Tap_1", "FTUE_1");
+        Plugins.m.LogMetricGPC("Tutorial", "Altevex_Tap_1", "FTUE_1");
 
         // If step 8 or 11 was skipped, the common and normal-mode UI were never faded in, so the
         // same layout is set up here.
@@ -339,7 +339,7 @@ public partial class ParkSceneTutorial : MonoBehaviour
         canPopupsOpen = true;
         tut.SetActive(true);
         
-        Plugins.m.LogMetricOBMELIA("FTUE", "Unlock_Altevex_iButton", "FTUE_1");
+        Plugins.m.LogMetricGPC("FTUE", "Unlock_Altevex_iButton", "FTUE_1");
 
         // Setup tap on Altevex's purchase/info button
         var itemToBuy = park.CharUnlockMenu.itemsShown.FirstOrDefault();
@@ -397,7 +397,7 @@ public partial class ParkSceneTutorial : MonoBehaviour
 
             canPopupsOpen = true;
             ItemLocateMenu.Ref.doNotActivateMenuRootOnOpen = false;
-            ItemLocateMenu.Ref.OpenMenu(item);
+            ItemLocateMenu.Ref.OpenMenu(item, null, null, null, null);
             // The menu fills its items after opening, and the first one is read below, so this
             // waits until at least one is there.
             while (ItemLocateMenu.Ref.uiItems == null || ItemLocateMenu.Ref.uiItems.Count == 0) // Wait for items to load
@@ -534,7 +534,7 @@ public partial class ParkSceneTutorial : MonoBehaviour
             return false;
         }));
 
-        Plugins.m.LogMetricOBMELIA("FTUE", "Aldaren_n_Altevex_Conv_Start_3", "FTUE_1");
+        Plugins.m.LogMetricGPC("FTUE", "Aldaren_n_Altevex_Conv_Start_3", "FTUE_1");
 
         dialogSkipMetricSubEvent = "Aldaren_n_Altevex_Conv_Skip_3";
         dialogSkipMetricParam_1 = "FTUE_1";
@@ -542,7 +542,7 @@ public partial class ParkSceneTutorial : MonoBehaviour
         // skips of other dialogs are not logged under this event.
         CharacterDialogMenu.Ref.OnSkippedDialog += OnSkippedDialog;
         yield return StartCoroutine(MenuScript.WaitForMenuCloseCallback(CharacterDialogMenu.Ref));
-        Plugins.m.LogMetricOBMELIA("FTUE", "Aldaren_n_Altevex_Conv_End_3", "FTUE_1");
+        Plugins.m.LogMetricGPC("FTUE", "Aldaren_n_Altevex_Conv_End_3", "FTUE_1");
         dialogSkipMetricSubEvent = string.Empty;
         CharacterDialogMenu.Ref.OnSkippedDialog -= OnSkippedDialog;
 

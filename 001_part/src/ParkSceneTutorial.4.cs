@@ -61,7 +61,7 @@ public partial class ParkSceneTutorial : MonoBehaviour
 					// Every indicator tile that now has a path is destroyed and nulled. The null
 					// test above skips it on later calls, and the All check below counts it as
 					// done.
-					if(PathNodesManager.Ref.IsPathAtCoord(pathPlacementIndicators[x].position))
+					if(PathNodesManager.Ref.IsPathAtCoord(pathPlacementIndicators[x].position, false))
 					{
 						// deactivate indicator
 						Destroy(pathPlacementIndicators[x].gameObject);

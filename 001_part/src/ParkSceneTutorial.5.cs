@@ -150,15 +150,15 @@ public partial class ParkSceneTutorial : MonoBehaviour
 
 		Plugins.m.LogMetricGPC2
 		(
-			domain: "FTUE",
-			subEvent: "Collect_Coins",
-			param1: "FTUE_5",
-			amount_param2_needs_converting: depotQuest["XP Reward"].Int().ToString(),
-			param3: mainControl.PlayerXP.ToString(),
-			param4: mainControl.PlayerLevel.ToString(),
-			param5: "Source",
-			param7: MainControlScript.CurrencyTypes.HardCurrency,
-			param8: overrideHardCurrencyRewardAmount
+			"FTUE",
+			"Collect_Coins",
+			"FTUE_5", null, null, null, null, null,
+			depotQuest["XP Reward"].Int().ToString(),
+			mainControl.PlayerXP.ToString(),
+			mainControl.PlayerLevel.ToString(),
+			"Source",
+			MainControlScript.CurrencyTypes.HardCurrency,
+			overrideHardCurrencyRewardAmount, null
 		);
 		
 		yield break;
@@ -430,12 +430,12 @@ public partial class ParkSceneTutorial : MonoBehaviour
 		
 			Plugins.m.LogMetricGPC2
 			(
-				domain: "FTUE",
-				subEvent: "Tap_Finish_Now",
-				param1: "FTUE_6",
-				param5: "Sink",
-				param7: MainControlScript.CurrencyTypes.HardCurrency,
-				param8: amnt
+				"FTUE",
+				"Tap_Finish_Now",
+				"FTUE_6", null, null, null, null, null, null, null, null,
+				"Sink",
+				MainControlScript.CurrencyTypes.HardCurrency,
+				amnt, null
 			);
 		}
 		

@@ -322,7 +322,7 @@ public partial class ParkSceneTutorial : MonoBehaviour
           yield return 0;
         // The one-second wait comes before opening the menu for character 1.
         yield return new WaitForSeconds (1f);
-        park.TaskMenu.OpenMenu(ddCharacter1);
+        park.TaskMenu.OpenMenu(ddCharacter1, null, null);
       }
 
       // Everything after this needs the task menu's root to be active, whichever path opened it.

@@ -77,7 +77,7 @@ public partial class ParkSceneTutorial : MonoBehaviour
                 ddCharacter1.transform.position = new Vector3(490.25f, 0, 510.92f);
                 ddCharacter1.npcWalkScript.AstarScript.rotationEnabled = false;
 
-                Plugins.m.LogMetricOBMELIA("FTUE", "Willie_Conv_Start_2", "FTUE_1");
+                Plugins.m.LogMetricGPC("FTUE", "Willie_Conv_Start_2", "FTUE_1");
                 dialogSkipMetricSubEvent = "Willie_Conv_2_Skip";
                 dialogSkipMetricParam_1 = "FTUE_1";
                 CharacterDialogMenu.Ref.OnSkippedDialog += OnSkippedDialog;
@@ -111,7 +111,7 @@ public partial class ParkSceneTutorial : MonoBehaviour
                             }
                             else if (reward["metricType"] == "XP")
                                 xpAmount = reward["Amount"].Int();
-                        Plugins.m.LogMetricOBMELIA2("FTUE", "Reward_Collected", "FTUE_1", Source: rewardCurrencyType, AmountDelta: amount, XPDelta: xpAmount.ToString(), XPAmount: mainControl.PlayerXP.ToString(), LevelAmount: mainControl.PlayerLevel.ToString());
+                        Plugins.m.LogMetricGPC2("FTUE", "Reward_Collected", "FTUE_1", null, null, null, null, null, xpAmount.ToString(), mainControl.PlayerXP.ToString(), mainControl.PlayerLevel.ToString(), "Source", rewardCurrencyType, amount, null);
                     };
                 // Must be subscribed before OnTaskCollected, since collecting the quest is what
                 // grants the rewards this handler logs.
@@ -217,18 +217,18 @@ public partial class ParkSceneTutorial : MonoBehaviour
             var cost = item.GetItemCost(1);
             var cTypeAmount = mainControl.GetCurrency(cType);
             // Logged after the wait so XP and level include the construction reward.
-            Plugins.m.LogMetricOBMELIA2("FTUE", "Construction_Done_1", "FTUE_1", Source: cType, AmountDelta: cost, XPDelta: item["XP Reward On Construction Complete"].Int().ToString(), XPAmount: mainControl.PlayerXP.ToString(), LevelAmount: mainControl.PlayerLevel.ToString(), AmountTotal: cTypeAmount);
+            Plugins.m.LogMetricGPC2("FTUE", "Construction_Done_1", "FTUE_1", null, null, null, null, null, item["XP Reward On Construction Complete"].Int().ToString(), mainControl.PlayerXP.ToString(), mainControl.PlayerLevel.ToString(), "Source", cType, cost, null, cTypeAmount);
             bool asked = false;
             // The callback sets asked when the dialog ends, then clears the skip metric and
             // unsubscribes the skip handler.
             CharacterDialogMenu.QueueDialog(GenericEditor.GetItem("38a6b958-3548-4017-a73e-390769000f2e"), () =>
                 {
                     asked = true;
-                    Plugins.m.LogMetricOBMELIA("FTUE", "Willie_nJase_Conv_End", "FTUE_1");
+                    Plugins.m.LogMetricGPC("FTUE", "Willie_nJase_Conv_End", "FTUE_1");
                     dialogSkipMetricSubEvent = string.Empty;
                     CharacterDialogMenu.Ref.OnSkippedDialog -= OnSkippedDialog;
                 }, true);
-            Plugins.m.LogMetricOBMELIA("FTUE", "Willie_n_Jase_Conv_Start", "FTUE_1");
+            Plugins.m.LogMetricGPC("FTUE", "Willie_n_Jase_Conv_Start", "FTUE_1");
             dialogSkipMetricSubEvent = "Willie_nJase_Conv_Skip";
             dialogSkipMetricParam_1 = "FTUE_1";
             // Subscribed after queueing; the callback above removes it, so it is attached for
@@ -311,7 +311,7 @@ public partial class ParkSceneTutorial : MonoBehaviour
                 // A one-second pause before the task menu is opened.
                 yield return new WaitForSeconds(1);
 
-                park.TaskMenu.OpenMenu(ddCharacter1, null);
+                park.TaskMenu.OpenMenu(ddCharacter1, null, null);
             }
 
             // Polls each frame while the camera zooms toward the character.

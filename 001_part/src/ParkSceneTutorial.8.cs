@@ -40,7 +40,7 @@ public partial class ParkSceneTutorial : MonoBehaviour {
 
                     yield return new WaitForSeconds(1.0f);
 
-					park.TaskMenu.OpenMenu(ddCharacter1);
+					park.TaskMenu.OpenMenu(ddCharacter1, null, null);
 				}
 
 				QuestCompletedMenu.Ref.doNotActivateMenuRootOnOpen = true;
@@ -143,13 +143,13 @@ public partial class ParkSceneTutorial : MonoBehaviour {
             }
 
             // log metric
-            Plugins.m.LogMetricOBMELIA2( "FTUE", "Willie_Beef_Jerky_Done", "FTUE_1", 
-                XP: taskData.data["XP Reward"].Int().ToString(),
-                playerXP: mainControl.PlayerXP.ToString(),
-                playerLvl: mainControl.PlayerLevel.ToString(),
-                CurrencyType: "Source",
-                CurrencyType1_Str: rewardType,
-                CurrencyType1_amt: rewardAmt
+            Plugins.m.LogMetricGPC2( "FTUE", "Willie_Beef_Jerky_Done", "FTUE_1", null, null, null, null, null,
+                taskData.data["XP Reward"].Int().ToString(),
+                mainControl.PlayerXP.ToString(),
+                mainControl.PlayerLevel.ToString(),
+                "Source",
+                rewardType,
+                rewardAmt, null
                 );
         }
     }
@@ -231,7 +231,7 @@ public partial class ParkSceneTutorial : MonoBehaviour {
 				}
 				
 				// focus on willie
-				mainControl.camLookHere(ddCharacter1.transform.position);
+				mainControl.camLookHere(ddCharacter1.transform.position, true);
 				
 				yield return StartCoroutine(mainControl.WaitForCamLookLerpToFinishCR());
             }
@@ -254,11 +254,11 @@ public partial class ParkSceneTutorial : MonoBehaviour {
 				// metrics bracket the conversation.
 				yield return StartCoroutine(MenuScript.WaitForMenuOpenCallback(CharacterDialogMenu.Ref));
 				
-                Plugins.m.LogMetricOBMELIA("FTUE", "Willie_n_Jase_Conv_Start_2", "FTUE_1");
+                Plugins.m.LogMetricGPC("FTUE", "Willie_n_Jase_Conv_Start_2", "FTUE_1");
 
 				yield return StartCoroutine(MenuScript.WaitForMenuCloseCallback(CharacterDialogMenu.Ref));
 
-                Plugins.m.LogMetricOBMELIA("FTUE", "Willie_n_Jase_Conv_End_2", "FTUE_1");
+                Plugins.m.LogMetricGPC("FTUE", "Willie_n_Jase_Conv_End_2", "FTUE_1");
 				
 				break;
 			}
@@ -282,7 +282,7 @@ public partial class ParkSceneTutorial : MonoBehaviour {
 
             // newChar is only set by the unlock check or the inventory callback; if neither ran,
             // this dereference throws.
-            mainControl.camLookHere(newChar.transform.position);
+            mainControl.camLookHere(newChar.transform.position, true);
 			mainControl.SetCamState(MainControlScript.CamState.NoControl);
 			
 			SetupArrowAndDimmerOver3dObj(tut, newChar.transform);
@@ -350,7 +350,7 @@ public partial class ParkSceneTutorial : MonoBehaviour {
 				// spot, so the two moves do not fight.
 				StartCoroutine(GameUtil.OnWaitForRoutine(StartCoroutine(mainControl.WaitForCamLookLerpToFinishCR()), 
 					() => {
-						mainControl.camLookHere(pathPlacementLocations[0]);
+						mainControl.camLookHere(pathPlacementLocations[0], true);
 					}
 				));
 
@@ -385,7 +385,7 @@ public partial class ParkSceneTutorial : MonoBehaviour {
 						overlapPathCC.check = false;
 						overlapPathCC.state = ClickControllerScript.ClickStates.Released;
 
-						InvokeOBMELIA(0.1f, () => {
+						this.InvokeGPC(0.1f, () => {
 							overlapPathCC.check = false;
 							overlapPathCC.state = ClickControllerScript.ClickStates.Released;
 
@@ -404,7 +404,7 @@ public partial class ParkSceneTutorial : MonoBehaviour {
 						});
 
 
-						InvokeOBMELIA(0.5f, () => {
+						this.InvokeGPC(0.5f, () => {
 							overlapPath.sceneObject.transform.position = targetLocation;
 							overlapPathCC.check = false;
 							overlapPathCC.state = ClickControllerScript.ClickStates.Released;
@@ -451,7 +451,7 @@ public partial class ParkSceneTutorial : MonoBehaviour {
 				// Fall back to the default expansion when the quest names none.
 				if(expansion == null)
 				{
-					expansion = ExpansionScript.GetExpansion();
+					expansion = ExpansionScript.GetExpansion(null);
 				}
 				
 				int expansionCost = ToolHelper.GetItemCost(expansion.data);
@@ -465,7 +465,7 @@ public partial class ParkSceneTutorial : MonoBehaviour {
 				SetupArrowAndDimmerOver3dObj(tut, expansion.transform);
 				// display the expansion menu and the arrow over next to expand button
 				mainControl.SetCamState(MainControlScript.CamState.NoControl);
-				MainControlScript.Instance.camLookHere(expansion.transform.position);
+				MainControlScript.Instance.camLookHere(expansion.transform.position, true);
 				
 				
 				// The step completes as soon as the expansion menu opens, not when the purchase is

@@ -762,7 +762,7 @@ public partial class ParkSceneTutorial : MonoBehaviour
                     {
                         this.tState.CompleteAndDestroy();
                         this.character.OnClickReleasedCallback -= this.clickHandler;
-                        Plugins.m.LogMetricOBMELIA("FTUE", new string[] { "Tap_Jase_Open_1", "FTUE_1" });
+                        Plugins.m.LogMetricGPC("FTUE", new string[] { "Tap_Jase_Open_1", "FTUE_1" });
                         this.character.npcWalkScript.AstarScript.movementEnabled = true;
                         ddCharacter.clickable = true;
                         foreach (ddCharacter current in this.t.park.ddCharacters)
@@ -787,7 +787,7 @@ public partial class ParkSceneTutorial : MonoBehaviour
                     return true;
                 }
                 ConcessionScript.clickable = true;
-                Plugins.m.LogMetricOBMELIA("FTUE", new string[] { "Jase_Conv_Start_5", "FTUE_1" });
+                Plugins.m.LogMetricGPC("FTUE", new string[] { "Jase_Conv_Start_5", "FTUE_1" });
                 this.t.dialogSkipMetricSubEvent = "Jase_Conv_Skip_5";
                 this.t.dialogSkipMetricParam_1 = "FTUE_1";
                 // The skip handler is attached only while the dialog is open and removed in step
@@ -800,7 +800,7 @@ public partial class ParkSceneTutorial : MonoBehaviour
             }
             if (step == 5)
             {
-                Plugins.m.LogMetricOBMELIA("FTUE", new string[] { "Jase_Conv_End_5", "FTUE_1" });
+                Plugins.m.LogMetricGPC("FTUE", new string[] { "Jase_Conv_End_5", "FTUE_1" });
                 // The sub-event is cleared, but dialogSkipMetricParam_1 keeps its value. A later
                 // skip metric with an empty sub-event may still see it.
                 this.t.dialogSkipMetricSubEvent = string.Empty;

@@ -165,10 +165,10 @@ public partial class ParkSceneTutorial : MonoBehaviour {
 
 	void OnPlayerLevelUp() {
 		if (mainControl.PlayerLevel == 2) {
-			Plugins.m.LogMetricOBMELIA("FTUE", "Level_2_Reached", "FTUE_1");
+			Plugins.m.LogMetricGPC("FTUE", "Level_2_Reached", "FTUE_1");
 		}
 		else if (mainControl.PlayerLevel == 3) {
-			Plugins.m.LogMetricOBMELIA("FTUE", "Level_3_Reached");
+			Plugins.m.LogMetricGPC("FTUE", "Level_3_Reached");
 		}
 	}
 
@@ -216,7 +216,7 @@ public partial class ParkSceneTutorial : MonoBehaviour {
 			dialogSkipMetricParam_1 = "FTUE_1";
 		}
 
-		Plugins.m.LogMetricOBMELIA("FTUE", dialogSkipMetricSubEvent, dialogSkipMetricParam_1);
+		Plugins.m.LogMetricGPC("FTUE", dialogSkipMetricSubEvent, dialogSkipMetricParam_1);
 	}
 
 	/// <summary>
@@ -350,10 +350,10 @@ public partial class ParkSceneTutorial : MonoBehaviour {
 		Transform skipBtn = CharacterDialogMenu.Ref.FindRecursive("SkipDialogButton");
 		// Skip is hidden for the opening conversation only and restored once the dialog closes.
 		skipBtn.SetActive(false);
-		Plugins.m.LogMetricOBMELIA("FTUE", "Willie_Start_Conv", "FTUE_1");
+		Plugins.m.LogMetricGPC("FTUE", "Willie_Start_Conv", "FTUE_1");
 		yield return StartCoroutine(MenuScript.WaitForMenuCloseCallback(CharacterDialogMenu.Ref));
 		skipBtn.SetActive(true);
-		Plugins.m.LogMetricOBMELIA("FTUE", "Willie_Conv_End", "FTUE_1");
+		Plugins.m.LogMetricGPC("FTUE", "Willie_Conv_End", "FTUE_1");
 	}
 
 	private IEnumerator Tutorial_Initial2() {
@@ -545,23 +545,7 @@ public partial class ParkSceneTutorial : MonoBehaviour {
 		};
 	}
 
-	private IEnumerator Tutorial_Initial6() {
-		// Sets the skip metric before the tutorial check, so skips are logged even when this
-		// step's tutorial object is absent.
-		dialogSkipMetricSubEvent = "Quest3_Skipped";
-		dialogSkipMetricParam_1 = "FTUE_1";
-		CharacterDialogMenu.Ref.SkippedDialogCallback += OnSkippedDialog;
-
-		Tutorial tut = Tutorial.Get("Tutorial_Initial6", transform);
-		if (!tut) {
-			yield break;
-		}
-		yield return 0;
-
-	    yield return null;
-	}
-
 	private IEnumerator Tutorial_Initial7() {
-	    yield return null;
+	    return StartInitialTutorial8();
 	}
 }

@@ -640,11 +640,11 @@ public class ParkWalkerScript : MonoBehaviour {
 	      	startPos = (Vector3)oldNode.position;
       	}
       	
-      	// The flag is cleared after a 0-second InvokeOBMELIA, so the next frame can scan again.
+      	// The flag is cleared after a 0-second InvokeGPC, so the next frame can scan again.
       	if( !didAstarScanCheckForTeleportThisFrame ) {
       		didAstarScanCheckForTeleportThisFrame = true;
 	      	AstarPath.active.Scan();
-	      	this.InvokeOBMELIA( 0, ()=>{ didAstarScanCheckForTeleportThisFrame = false; } );
+	      	this.InvokeGPC( 0, ()=>{ didAstarScanCheckForTeleportThisFrame = false; } );
       	}
       	
       	Node newNode = AstarScript.GetClosestNode( startPos );
@@ -840,7 +840,7 @@ public class ParkWalkerScript : MonoBehaviour {
 	      			
 	      			// The pause lasts 4 seconds. If the camera is zoomed in when it ends, movement
 	      			// stays off and OnCloseUpCameraZoomOut decides.
-	      			this.InvokeOBMELIA( 4, delegate() {
+	      			this.InvokeGPC( 4, delegate() {
 		      			if( !zoomedInOn ) {
 			      			AstarScript.movementEnabled = true;
 			      			if( debug || debugThis ) {

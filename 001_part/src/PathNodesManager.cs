@@ -245,7 +245,7 @@ public class PathNodesManager : MonoBehaviour {
 
 					// The notice is shown after a short delay, once ExitEditPaths has switched the
 					// scene back to edit mode.
-					this.InvokeOBMELIA ( 0.05f, ( ) => {
+					this.InvokeGPC ( 0.05f, ( ) => {
 						MainControlScript.parkSceneController.NoticeMenu.SetMessage ( "Nowhere to place road", 4 );
 					} );
 					return;
@@ -253,7 +253,7 @@ public class PathNodesManager : MonoBehaviour {
 			}
 
 			//move the camera so the ndoe is more centered
-			MainControlScript.Instance.camLookHere ( initialNode.sceneObject.transform.position, moveToGround: true, pointCameraStaightDown: true );
+			MainControlScript.Instance.camLookHere ( initialNode.sceneObject.transform.position, true );
 			UpdateEditOptionsPosition ( );
 
 			DeactivateOverlappingNodes ( );
@@ -872,7 +872,7 @@ public class PathNodesManager : MonoBehaviour {
 
 	void CenterCameraOnLastNode () {
 		if ( lastNode != null && lastNode.sceneObject ) {
-			MainControlScript.RefPtr.camLookHere ( lastNode.sceneObject.transform.position, moveToGround: true, pointCameraStaightDown: true );
+			MainControlScript.RefPtr.camLookHere ( lastNode.sceneObject.transform.position, true );
 		}
 	}
 

@@ -427,7 +427,7 @@ public class Plugins : MonoBehaviour
         }
     }
 
-    public void LogMetricGPC2(string eventName, string Parameter, string Param_1, string Param_2, string Param_3, string Param_4, string Param_5, string Param_6, string Param_7, string Param_8, string Param_9, string Param_10)
+    public void LogMetricGPC2(string eventName, string Parameter, string Param_1, string Param_2, string Param_3, string Param_4, string Param_5, string Param_6, string Param_7, string Param_8, string Param_9, string Param_10 = null)
     {
         if (RG_AsyncMenu.IsGameReloaded)
         {
@@ -462,7 +462,7 @@ public class Plugins : MonoBehaviour
 
     public void LogMetricGPC2(string eventName, string Parameter, string Param_1, string Param_2, string Param_3, string Param_4,
                                string Param_5, string Param_6, string Param_7, string Param_8, string Param_9, string Param_10,
-                               MainControlScript.CurrencyTypes currencyType, int currencyValue, string EventCurrencyID, int balance = -9999)
+                               MainControlScript.CurrencyTypes currencyType, int currencyValue, string EventCurrencyID = null, int balance = -9999)
     {
         if (RG_AsyncMenu.IsGameReloaded)
         {
@@ -691,7 +691,7 @@ public class Plugins : MonoBehaviour
             CheatsUI.m.showDebugMessageText("  IAP purchase OK," + itemID, 5);
         }
 
-        Debug.Log(String.Format((Time.realtimeSinceStartup + "\t!!!!!!!!!!!!!!!!!!!!! callBackPurchaseOK, IapSuccussCallback = {0}, id = {1}", IapSuccussCallback != null ? "NOT null" : "NULL!", itemID)));
+        Debug.Log(String.Format(Time.realtimeSinceStartup + "\t!!!!!!!!!!!!!!!!!!!!! callBackPurchaseOK, IapSuccussCallback = {0}, id = {1}", IapSuccussCallback != null ? "NOT null" : "NULL!", itemID));
 
         if (IapSuccussCallback != null)
         {
@@ -717,7 +717,7 @@ public class Plugins : MonoBehaviour
             CheatsUI.m.showDebugMessageText("purchase Cancelled!", 5);
         }
 
-        Debug.Log(String.Format((Time.realtimeSinceStartup + "\t!!!!!!!!!!!!!!!!!!!!! callBackPurchaseCancelled, IapCancelledCallback = {0}, id = {1}", IapCancelledCallback != null ? "NOT null" : "NULL!", itemID)));
+        Debug.Log(String.Format(Time.realtimeSinceStartup + "\t!!!!!!!!!!!!!!!!!!!!! callBackPurchaseCancelled, IapCancelledCallback = {0}, id = {1}", IapCancelledCallback != null ? "NOT null" : "NULL!", itemID));
 
         if (IapCancelledCallback != null)
         {
@@ -758,7 +758,7 @@ public class Plugins : MonoBehaviour
             CheatsUI.m.showDebugMessageText("purchase failed Debug message: " + errorMessage + " system Error=" + _reverseString, 5);
         }
 
-        Debug.Log(String.Format((Time.realtimeSinceStartup + "\t!!!!!!!!!!!!!!!!!!!!! callBackPurchaseFailed, IapFailedCallback = {0}, error = {1}", IapFailedCallback != null ? "NOT null" : "NULL!", errorMessage)));
+        Debug.Log(String.Format(Time.realtimeSinceStartup + "\t!!!!!!!!!!!!!!!!!!!!! callBackPurchaseFailed, IapFailedCallback = {0}, error = {1}", IapFailedCallback != null ? "NOT null" : "NULL!", errorMessage));
 
         if (IapFailedCallback != null)
         {

@@ -201,7 +201,7 @@ public class PurchaseConfirmMenu : MenuScript
                         metricVal2 = "Video_SpeedUp";
                     }
 
-                    Plugins.m.LogMetricOBMELIA2(
+                    Plugins.m.LogMetricGPC2(
 						"Buy_VI",
 						itemTag,
                         metricVal2,
@@ -226,7 +226,7 @@ public class PurchaseConfirmMenu : MenuScript
 
                     MainControlScript m = MainControlScript.Instance;
 
-                    Plugins.m.LogMetricOBMELIA2(
+                    Plugins.m.LogMetricGPC2(
                         "Buy_Item",
                         item["Display Name"],
                         amount.ToString(),

@@ -165,7 +165,7 @@ public class QuestMenu : MenuScript
         // lerp tick. Until then SetQuestsVisible ignores calls, so a toggle during the slide is
         // dropped rather than queued.
         this.questScrollAnimating = true;
-        this.InvokeOBMELIA(this.questScrollAnimTime + 0.05f, delegate
+        this.InvokeGPC(this.questScrollAnimTime + 0.05f, delegate
         {
             this.questScrollAnimating = false;
         });
@@ -225,7 +225,7 @@ public class QuestMenu : MenuScript
             // The timer is captured by the repeating delegate and adds up frame time. The lerp
             // fraction can pass 1 on the last tick, and Vector3.Lerp clamps it, so the panel lands
             // on the target.
-            this.InvokeRepeatingOBMELIA(0f, this.questScrollAnimTime, delegate
+            this.InvokeRepeatingGPC(0f, this.questScrollAnimTime, delegate
             {
                 timer += Time.deltaTime;
                 this.scrollPanelQuests.transform.localPosition = Vector3.Lerp(from, to, (timer / this.questScrollAnimTime));
@@ -398,7 +398,7 @@ public class QuestMenu : MenuScript
     private void OnClickedQuest(ObmeliaBtn btn)
     {
         Quest quest = btn.data as Quest;
-        Plugins.m.LogMetricOBMELIA2("Quest_Tap", quest.data["Display Name"], null, null, null, null, null, null, null, MainControlScript.Instance.PlayerXP.ToString(), MainControlScript.Instance.PlayerLevel.ToString());
+        Plugins.m.LogMetricGPC2("Quest_Tap", quest.data["Display Name"], null, null, null, null, null, null, null, MainControlScript.Instance.PlayerXP.ToString(), MainControlScript.Instance.PlayerLevel.ToString());
 
         this.lastQuestIconClicked = btn;
         this.ViewQuest(quest);
@@ -650,7 +650,7 @@ public class QuestMenu : MenuScript
                                 ItemLocateMenu.Ref.OpenMenu(objectiveItem, "Quest", this.questDisplayed.data["Display Name"],
                                 () =>
                                 {
-                                    this.InvokeOBMELIA(0, () =>
+                                    this.InvokeGPC(0, () =>
                                     {
                                         closeOnGetEscapeKeyUp = closeOnGetEscapeKeyUpDefault;
                                     });
@@ -939,7 +939,7 @@ public class QuestMenu : MenuScript
                     ItemLocateMenu.Ref.OpenMenu(objectiveItem, "Quest", quest.data["Display Name"],
                     () =>
                     {
-                        this.InvokeOBMELIA(0, () =>
+                        this.InvokeGPC(0, () =>
                         {
                             closeOnGetEscapeKeyUp = closeOnGetEscapeKeyUpDefault;
                         });

@@ -284,7 +284,7 @@ public class RGPricingToolImplementation : MonoBehaviour {
             stringBuilder.Append(property.Key).Append("=@").Append(property.Value.GetValue("groupID", false)).Append(',');
         stringBuilder.AppendLine();
         foreach (ViewableItem item in effectedItems) {
-            foreach (string key in exportFormatProperties.Keys) {
+            foreach (string key in exportFormatProperties.Keys()) {
                 string value = item[key];
                 // Values containing commas are quoted, with inner quotes doubled, and then skip
                 // the price and order formatting below.

@@ -96,7 +96,7 @@ public class SpawnPrefab : MonoBehaviour {
 
 	protected virtual void Awake() {
 		// Also runs with zero delay, through the same deferred call.
-		this.InvokeOBMELIA(delay, ()=> { SpawnNow(); });
+		this.InvokeGPC(delay, ()=> { SpawnNow(); });
 	}
 
 	protected virtual GameObject SpawnNow() {
@@ -133,7 +133,7 @@ public class SpawnPrefab : MonoBehaviour {
 		if(detachFromParent) {
 			// Detaches one deferred step later, so the spawn keeps the world placement it got
 			// while parented.
-			this.InvokeOBMELIA(0, ()=> { if(trans) { trans.parent = null; } });
+			this.InvokeGPC(0, ()=> { if(trans) { trans.parent = null; } });
 		}
 	}
 }

@@ -26,7 +26,7 @@ public class SpawnPrefabRandomizer : SpawnPrefab {
 		spawnedObject.name = spawnedObject.name + " " + spawnedPrefabs.Count;
 		spawnedPrefabs.Add(spawnedObject);
 		if(spawnedPrefabs.Count < spawnCount) {
-			this.InvokeOBMELIA(UnityEngine.Random.Range(delayBetweenSpawns[0], delayBetweenSpawns[1]), ()=> { SpawnNow(); });
+			this.InvokeGPC(UnityEngine.Random.Range(delayBetweenSpawns[0], delayBetweenSpawns[1]), ()=> { SpawnNow(); });
 		}
 		return spawnedObject;
 	}

@@ -98,7 +98,7 @@ public class TasksMenuScript : MenuScript
 			evData = EventManager.m.GetEventFromCurrency(newTaskData.data["Event Currency"]);
 		}
 		
-		Plugins.m.LogMetricOBMELIA2("Character_Task", 
+		Plugins.m.LogMetricGPC2("Character_Task", 
 		                         Char.data["Display Name"], 		//Parameter
 		                         taskToolData["Display Name"], 		//Param1
 		                         newTaskData.data["Minutes to Complete"].Float().ToString(), 	//Param2
@@ -117,7 +117,7 @@ public class TasksMenuScript : MenuScript
         if (!string.IsNullOrEmpty(metricData_Task_Go_Parameter) &&
             !string.IsNullOrEmpty(metricData_Task_Go_Param_1))
         {
-            Plugins.m.LogMetricOBMELIA2(
+            Plugins.m.LogMetricGPC2(
                         "Task_Go",
                         metricData_Task_Go_Parameter,
                         metricData_Task_Go_Param_1,
@@ -342,7 +342,7 @@ public class TasksMenuScript : MenuScript
 		}
 		else
 		{
-			Plugins.m.LogMetricOBMELIA2("Speed_Up", 
+			Plugins.m.LogMetricGPC2("Speed_Up", 
 			                        task.charData["Display Name"],
 			                        task.data["Display Name"],
 			                        TimerSpeedUpMenu.Ref.lastSpeedUpUsed["Display Name"], 	//Param2
@@ -409,7 +409,7 @@ public class TasksMenuScript : MenuScript
 		}
 	}
 	
-	public static List<ViewableItem> GetTasks(string characterID, bool sortList)
+	public static List<ViewableItem> GetTasks(string characterID, bool sortList = false)
     {
         List<ViewableItem> tasksToDisplay;
         tasksToDisplay = new List<ViewableItem>();
@@ -647,7 +647,7 @@ public class TasksMenuScript : MenuScript
 			newObj.name = task["Display Name"];
 			// Activation is put off by one invoke so the item is shown after its setup in this
 			// pass.
-			OBMELIA_Class_Extenders.InvokeOBMELIA(this, 0, () =>
+			OBMELIA_Class_Extenders.InvokeGPC(this, 0, () =>
                                    {
                                        if(newObj != null)
                                        {
@@ -798,7 +798,7 @@ public class TasksMenuScript : MenuScript
 		ItemTemplate.SetActive(false);
 		
 		// The table is repositioned on the next invoke, after the new items are active.
-		OBMELIA_Class_Extenders.InvokeOBMELIA(this, 0, () =>
+		OBMELIA_Class_Extenders.InvokeGPC(this, 0, () =>
 			{
 				ItemTemplate.transform.parent.GetComponent<GPCUITable>().repositionNow = true;
 			});
@@ -958,7 +958,7 @@ public class TasksMenuScript : MenuScript
 				                              RefreshItems();
 			                              }, () =>
 			                              {
-				OBMELIA_Class_Extenders.InvokeOBMELIA(this, 0, () => closeOnGetEscapeKeyUp = closeOnGetEscapeKeyUpDefault);
+				OBMELIA_Class_Extenders.InvokeGPC(this, 0, () => closeOnGetEscapeKeyUp = closeOnGetEscapeKeyUpDefault);
 			                              });
 		}
 	}
@@ -977,7 +977,7 @@ public class TasksMenuScript : MenuScript
 				                              RefreshItems();
 			                              }, () =>
 			                              {
-				OBMELIA_Class_Extenders.InvokeOBMELIA(this, 0, () => closeOnGetEscapeKeyUp = closeOnGetEscapeKeyUpDefault);
+				OBMELIA_Class_Extenders.InvokeGPC(this, 0, () => closeOnGetEscapeKeyUp = closeOnGetEscapeKeyUpDefault);
 			                              }
 			                              ,MainControlScript.CurrencyTypes.HardCurrency);
 		}
@@ -1049,7 +1049,7 @@ public class TasksMenuScript : MenuScript
 		MainControlScript.parkSceneController.DoCameraZoomInOnCharacter(Char, npcCamSettings, delegate{
 			SetupItems();
 			
-			OBMELIA_Class_Extenders.InvokeOBMELIA(this, 0, () => ScrollParent.repositionClipping = true);
+			OBMELIA_Class_Extenders.InvokeGPC(this, 0, () => ScrollParent.repositionClipping = true);
 			
 			base.OpenMenu();
 		});

@@ -6,6 +6,7 @@ using System.Linq;
 
 public class ToolHelper
 {
+    public enum AssetTextType { UIText = 1, ShopText } // used as the amount for GetCurrencyName: UIText reads the singular name, ShopText the plural
     // directory paths
     public const string dirAudioFiles = "Audio Files/";
     public const string dirBuildings = "Buildings/";

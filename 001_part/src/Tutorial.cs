@@ -161,7 +161,7 @@ public class Tutorial : MonoBehaviour
         int time = Mathf.RoundToInt(Time.realtimeSinceStartup - startTime);
         if (value && !string.IsNullOrEmpty(desc))
         {
-          Plugins.m.LogMetricOBMELIA("FTUE", desc, Param_1);
+          Plugins.m.LogMetricGPC("FTUE", desc, Param_1);
         }
 
         if (printDetails || thisPrintDetails)

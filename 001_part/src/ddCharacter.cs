@@ -354,7 +354,7 @@ public partial class ddCharacter : MonoBehaviour
 	void OnPlayerLevelUp()
 	{
 		// Refreshes 0.1s after level up.
-		this.InvokeOBMELIA( 0.1f, RefreshUI );
+		this.InvokeGPC( 0.1f, RefreshUI );
 	}
 
 	void OnQuestCompleted( Quest quest )

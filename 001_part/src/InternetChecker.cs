@@ -1,0 +1,90 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Knows whether the game is online and keeps the trusted clock. It asks the time server when it
+/// wakes, every checkInterval seconds and whenever retry is set; the server answers with this
+/// machine's clock while the network (RG_PopUp.IsNetworkAvailable) is up, so the first answer
+/// gives a valid time. Until then dateTimeNow is the device clock. When the valid time
+/// arrives, the gap from the clock used so far is reported through HasValidTimeHasChanged and
+/// OnGotValidTime with the old time.
+/// </summary>
+public class InternetChecker : MonoBehaviour
+{
+	public static InternetChecker m;
+
+	public static Action OnConnectionEstablishedCallback;
+	public static Action OnConnectionFailedCallback;
+	public static Action<DateTime> OnGotValidTime;
+
+	public bool hasInternet;
+	public bool hasValidTime;
+	/// <summary>
+	/// Set to ask the time server again; cleared when the answer is in.
+	/// </summary>
+	public bool retry;
+	public float checkInterval = 30f;
+	float nextCheckTime;
+
+	/// <summary>
+	/// How far the trusted time is ahead of the device clock.
+	/// </summary>
+	static TimeSpan serverOffset = TimeSpan.Zero;
+
+	public static DateTime dateTimeNow
+	{
+		get { return DateTime.Now + serverOffset; }
+	}
+
+	void Awake()
+	{
+		m = this;
+		CheckConnection();
+	}
+
+	void Update()
+	{
+		if (retry || Time.realtimeSinceStartup >= nextCheckTime)
+		{
+			CheckConnection();
+		}
+	}
+
+	void CheckConnection()
+	{
+		retry = false;
+		nextCheckTime = Time.realtimeSinceStartup + checkInterval;
+		DateTime serverTime;
+		bool connected = AskTimeServer(out serverTime);
+		bool changed = connected != hasInternet;
+		hasInternet = connected;
+
+		if (connected && !hasValidTime)
+		{
+			DateTime oldTime = dateTimeNow;
+			serverOffset = serverTime - DateTime.Now;
+			hasValidTime = true;
+			Debug.Log("[InternetChecker] Got valid time " + dateTimeNow + ", device clock was " + oldTime);
+			MainControlScript.HasValidTimeHasChanged(oldTime);
+			if (OnGotValidTime != null)
+				OnGotValidTime(oldTime);
+		}
+
+		if (changed)
+		{
+			if (connected && OnConnectionEstablishedCallback != null)
+				OnConnectionEstablishedCallback();
+			if (!connected && OnConnectionFailedCallback != null)
+				OnConnectionFailedCallback();
+		}
+	}
+
+	/// <summary>
+	/// The time server's answer, false when it can't be reached.
+	/// </summary>
+	static bool AskTimeServer(out DateTime serverTime)
+	{
+		serverTime = DateTime.Now;
+		return RG_PopUp.IsNetworkAvailable;
+	}
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Which menu INPUT is serving.
+/// </summary>
+public enum Menu
+{
+	None
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// A popup shown over a hunt menu.
+/// </summary>
+public class PopupDuckShoot : MonoBehaviour
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// An item bought while in a hunt menu.
+/// </summary>
+public class StoreItem
+{
+}

@@ -16,6 +16,31 @@ public partial class ParkSceneScript : MonoBehaviour
 	/// <summary>CrossfadeMusic has faded the park music out.</summary>
 	bool musicCrossfadedOut;
 
+	/// <summary>
+	/// Finishes the park's set-up once the scene's objects are awake: the edit bar's two modes, the top bar's
+	/// values, the main menu scene and the data caches. Then the park counts as loaded and the loading screen
+	/// that Awake held up is hidden.
+	/// </summary>
+	void Start()
+	{
+		mainCam = Camera.main;
+		uiEditModeNormal = EditModeButtons.FindRecursive("Normal");
+		uiEditModePurchase = EditModeButtons.FindRecursive("Purchase");
+
+		int level = mainControl.PlayerLevel;
+		UpdateLevel(level, level);
+		UpdateXP(mainControl.PlayerXP, level < mainControl.ExpTable.Count - 1 ? mainControl.ExpTable[level] : 0f);
+		UpdateSoftCurrency(mainControl.PlayerSoftCurrency);
+		UpdateHardCurrency(mainControl.PlayerHardCurrency);
+
+		StartCoroutine(PrecacheMainMenu());
+		StartCoroutine(PrecacheToolData());
+		StartCoroutine(HackAutoCompleteQuests());
+
+		loadedPark = true;
+		LoadingScreenScript.HideLoadingScreen();
+	}
+
 	#region Edit mode
 	/// <summary>
 	/// Makes obj the object being edited; null ends the current edit. While in edit mode an object takes

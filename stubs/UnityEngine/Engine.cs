@@ -388,6 +388,9 @@ namespace UnityEngine
 							FillPlaceholders(all.Skip(count).ToList(), all, depth + 1);
 						}
 					}
+					else if (ft.IsArray) made = Array.CreateInstance(ft.GetElementType(), 0);
+					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) made = Activator.CreateInstance(ft);
+					else if (ft == typeof(string)) made = "";
 					else if (ft == typeof(AudioClip) || ft == typeof(Texture2D) || ft == typeof(Texture) || ft == typeof(Material))
 					{
 						made = Activator.CreateInstance(ft);

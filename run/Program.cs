@@ -1,0 +1,33 @@
+using System;
+using System.Globalization;
+using UnityEngine;
+
+/// <summary>
+/// The host's part of the game's start: the scene table, the first scene, then frames driven by typed
+/// actions: tap PATH, key NAME, wait SECONDS, screen, quit. End of input quits.
+/// </summary>
+public static class Program
+{
+	public static int Main()
+	{
+		SceneTable.Register();
+		Player.Load(SceneTable.FirstScene);
+		string line;
+		while (!Player.HasQuit && (line = Console.ReadLine()) != null)
+		{
+			string[] parts = line.Trim().Split(new[] { ' ' }, 2);
+			string arg = parts.Length > 1 ? parts[1].Trim() : "";
+			switch (parts[0])
+			{
+				case "": break;
+				case "tap": Player.Tap(arg); break;
+				case "key": Player.Key(arg); break;
+				case "wait": Player.Step(float.Parse(arg, CultureInfo.InvariantCulture)); break;
+				case "screen": Console.Write(Player.Screen()); break;
+				case "quit": return 0;
+				default: Console.WriteLine("Commands: tap PATH, key NAME, wait SECONDS, screen, quit"); break;
+			}
+		}
+		return 0;
+	}
+}

@@ -1,0 +1,70 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// The one short piece of the game's scene and prefab data that code can't infer: for each scene the code
+/// loads, its root objects and the game's components on them; for each prefab the code instantiates, the
+/// components it carries. Inspector references left unset here get blank placeholders from the engine.
+/// </summary>
+public static partial class SceneTable
+{
+	public const string FirstScene = "0LoadFirst";
+
+	public static void Register()
+	{
+		Player.RegisterScene("0LoadFirst", LoadFirst);
+		Player.RegisterScene("Load1", () => Root("LoadingScreen", typeof(LoadingScreenScript)));
+		Player.RegisterScene("ParkScene", ParkScene);
+		Player.RegisterScene("MainMenu", MainMenuScene);
+		Player.RegisterPrefab("InitObjects", InitObjects);
+	}
+
+	internal static GameObject Root(string name, params Type[] components)
+	{
+		return new GameObject(name, components);
+	}
+
+	/// <summary>One root object for each component, named after its type.</summary>
+	internal static void Each(params Type[] components)
+	{
+		foreach (Type t in components) Root(t.Name, t);
+	}
+
+	internal static GameObject Child(Component parent, string name, params Type[] components)
+	{
+		return Child(parent.gameObject, name, components);
+	}
+
+	internal static GameObject Child(GameObject parent, string name, params Type[] components)
+	{
+		var go = new GameObject(name, components);
+		go.transform.SetParent(parent.transform, false);
+		return go;
+	}
+
+	static void LoadFirst()
+	{
+		var splash = Root("SplashScreen", typeof(SplashScreenScript)).GetComponent<SplashScreenScript>();
+		splash.InitObjectsPrefab = Player.Prefab("InitObjects");
+		splash.SplashScreens = new[] { new Texture2D { name = "Splash" } };
+		Child(splash, "Loading Label", typeof(UILabel));
+		splash.connectToInternetWindow = Child(splash, "ConnectToInternetWindow");
+		Child(splash.connectToInternetWindow, "Desc", typeof(UILabel));
+		Child(splash.connectToInternetWindow, "RetryButton", typeof(GpcBtn));
+
+		Root("Plugins", typeof(Plugins)).GetComponent<Plugins>().buildNumber = "1.0.0";
+		Root("InternetChecker", typeof(InternetChecker));
+		Root("GoogleIABEventListener", typeof(GoogleIABEventListener));
+	}
+
+	/// <summary>SplashScreenScript.InitObjectsPrefab: the managers wake before MainControlScript loads the data.</summary>
+	static GameObject InitObjects()
+	{
+		GameObject root = Root("InitObjects", typeof(EventManager), typeof(MicroEventManager), typeof(MainControlScript));
+		var main = root.GetComponent<MainControlScript>();
+		main.CameraDragPlane = Child(root, "CameraDragPlane", typeof(BoxCollider));
+		main.CameraToDrag = Child(root, "DragCamera", typeof(Camera)).GetComponent<Camera>();
+		return root;
+	}
+
+}

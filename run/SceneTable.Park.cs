@@ -22,8 +22,76 @@ public static partial class SceneTable
 		parkScript.SoftCurrencyText = Child(topBar, "SoftCurrency", typeof(UILabel)).GetComponent<UILabel>();
 		parkScript.HardCurrencyText = Child(topBar, "HardCurrency", typeof(UILabel)).GetComponent<UILabel>();
 
-		Each(typeof(StoreMenuScript), typeof(NoticeMenuScript), typeof(BuildingUpgradingMenuScript),
-			typeof(ConcessionMenuScript), typeof(ExpansionMenuScript), typeof(SellMenuScript), typeof(TasksMenuScript),
-			typeof(CharacterUnlockMenu), typeof(LevelUpMenuScript), typeof(InventoryStorageMenu), typeof(MessagePopupMenu));
+		var paths = park.GetComponent<PathNodesManager>();
+		paths.directionalArrowsRoot = Child(park, "DirectionalArrows").transform;
+		for (int i = 0; i < 4; i++) Child(paths.directionalArrowsRoot, "Arrow" + i);
+		paths.uiEditMode = Child(park, "uiEditPaths").transform;
+		foreach (string button in new[] { "Cancel Button", "Confirm Button", "Delete Button" }) Child(paths.uiEditMode, button, typeof(GpcBtn));
+
+		Each(typeof(NoticeMenuScript));
+		// The park's menus: while one of their roots is active, no other menu counts the park as free.
+		foreach (Type menu in new[] { typeof(BuildingUpgradingMenuScript), typeof(ConcessionMenuScript),
+			typeof(ExpansionMenuScript), typeof(SellMenuScript), typeof(TasksMenuScript), typeof(InventoryStorageMenu) })
+			parkScript.MenuRootsToCheck.Add(Menu(menu));
+		parkScript.MenuRootsToCheck.Add(StoreMenu());
+		parkScript.MenuRootsToCheck.Add(LevelUpMenu());
+		GameObject root = Menu(typeof(CharacterUnlockMenu));
+		parkScript.MenuRootsToCheck.Add(root);
+		Child(Child(root, "Grid", typeof(UIGrid)), "ItemTemplate");
+		root = Menu(typeof(QuestCompletedMenu));
+		parkScript.MenuRootsToCheck.Add(root);
+		Child(Child(root, "Grid", typeof(UIGrid)), "RewardTemplate");
+		root = Menu(typeof(MessagePopupMenu));
+		parkScript.MenuRootsToCheck.Add(root);
+		Child(root, "TitleText", typeof(UILabel));
+		Child(root, "Desc", typeof(UILabel));
+		Child(Child(Child(root, "Options", typeof(UIGrid)), "Option Template", typeof(GpcBtn)), "Label", typeof(UILabel));
+	}
+
+	/// <summary>A menu's object, named after its type, and the MenuRoot it shows and hides (returned).</summary>
+	static GameObject Menu(Type type)
+	{
+		GameObject menuRoot = Child(Root(type.Name, type), "MenuRoot");
+		menuRoot.transform.parent.GetComponent<MenuScript>().menuRoot = menuRoot;
+		return menuRoot;
+	}
+
+	/// <summary>A scrolled row of items: a draggable panel with its scroll bar, over a UIGrid holding the item template.</summary>
+	static UIDraggablePanel ScrollList(GameObject parent, out GameObject itemTemplate)
+	{
+		var panel = Child(parent, "Scroll Panel", typeof(UIPanel), typeof(UIDraggablePanel)).GetComponent<UIDraggablePanel>();
+		panel.horizontalScrollBar = Child(parent, "Scroll Bar", typeof(UIScrollBar)).GetComponent<UIScrollBar>();
+		itemTemplate = Child(Child(panel, "Grid", typeof(UIGrid)), "ItemTemplate");
+		return panel;
+	}
+
+	static GameObject StoreMenu()
+	{
+		GameObject root = Menu(typeof(StoreMenuScript));
+		var store = root.transform.parent.GetComponent<StoreMenuScript>();
+		store.ScrollParent = ScrollList(root, out store.ItemTemplate);
+		GameObject categories = Child(root, "CategoryButtons");
+		foreach (StoreMenuScript.StoreCategories category in Enum.GetValues(typeof(StoreMenuScript.StoreCategories)))
+			Child(categories, "NewItemIndicator_" + category);
+		GameObject info = Child(root, "BuildingInfo");
+		Child(info, "Dimmer", typeof(GpcBtn));
+		Child(info, "CloseInfoButton", typeof(GpcBtn));
+		return root;
+	}
+
+	/// <summary>The level-up menu: the level reached, the row of what it unlocks, and the button that closes it.</summary>
+	static GameObject LevelUpMenu()
+	{
+		GameObject root = Menu(typeof(LevelUpMenuScript));
+		var menu = root.transform.parent.GetComponent<LevelUpMenuScript>();
+		menu.LevelText = Child(root, "LevelText", typeof(UILabel)).GetComponent<UILabel>();
+		ScrollList(root, out GameObject item);
+		Child(item, "ItemName", typeof(UILabel));
+		Child(item, "ItemIcon", typeof(UITexture));
+		Child(Child(item, "Character"), "CharacterIcon", typeof(UITexture));
+		var close = Child(root, "CloseButton", typeof(UIButtonMessage)).GetComponent<UIButtonMessage>();
+		close.target = menu.gameObject;
+		close.functionName = "CloseButton";
+		return root;
 	}
 }

@@ -1,0 +1,33 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using UnityEngine;
+
+/// <summary>Starts the game the way the start does: the scene table, the first scene, frames.</summary>
+static class GameRun
+{
+	static readonly string dataDir = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
+
+	/// <summary>The save folder is fixed for the process (SAVE reads it once), as on a phone.</summary>
+	[ModuleInitializer]
+	internal static void UseTestDataDir() { Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir); }
+
+	/// <summary>
+	/// A fresh start; keepSave keeps the save of the run before, as a second start of the program would.
+	/// </summary>
+	public static MainControlScript Launch(bool keepSave = false)
+	{
+		Player.Reset();
+		// A new process starts with no game data and reads the save file afresh.
+		GenericEditor.ClearAll();
+		typeof(Client).GetField("_ref", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		if (!keepSave && Directory.Exists(dataDir)) Directory.Delete(dataDir, true);
+		SceneTable.Register();
+		Player.Load(SceneTable.FirstScene);
+		Player.Step(16f);
+		return MainControlScript.Instance;
+	}
+
+	public static bool Shows(string pathAndText) { return Player.Screen().Contains(pathAndText); }
+}

@@ -17,6 +17,7 @@ public static partial class SceneTable
 		Player.RegisterScene("ParkScene", ParkScene);
 		Player.RegisterScene("MainMenu", MainMenuScene);
 		Player.RegisterPrefab("InitObjects", InitObjects);
+		RegisterHunt();
 	}
 
 	internal static GameObject Root(string name, params Type[] components)
@@ -57,10 +58,13 @@ public static partial class SceneTable
 		Root("GoogleIABEventListener", typeof(GoogleIABEventListener));
 	}
 
-	/// <summary>SplashScreenScript.InitObjectsPrefab: the managers wake before MainControlScript loads the data.</summary>
+	/// <summary>SplashScreenScript.InitObjectsPrefab: the event managers wake before MainControlScript loads the data.</summary>
 	static GameObject InitObjects()
 	{
-		GameObject root = Root("InitObjects", typeof(EventManager), typeof(MicroEventManager), typeof(MainControlScript));
+		// MiniGameManager rides beside MainControlScript: the park starts the hunt through it, and it keeps the
+		// hunt's data through the scene loads and then loads the park again.
+		GameObject root = Root("InitObjects", typeof(EventManager), typeof(MicroEventManager), typeof(MainControlScript), typeof(MiniGameManager));
+		root.GetComponent<MiniGameManager>().postGameLevelName = "ParkScene";
 		var main = root.GetComponent<MainControlScript>();
 		main.CameraDragPlane = Child(root, "CameraDragPlane", typeof(BoxCollider));
 		main.CameraToDrag = Child(root, "DragCamera", typeof(Camera)).GetComponent<Camera>();

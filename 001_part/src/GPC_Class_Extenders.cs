@@ -12,7 +12,7 @@ using UnityEngine;
 /// </summary>
 public static class GPC_Class_Extenders
 {
-	static readonly char[] RangeSeparators = { ',', '-', '~' };
+	static readonly char[] RangeSeparators = { ',', '-', '~', ':' };
 
 	#region Unity objects
 

@@ -34,6 +34,8 @@ public class LEVEL : MonoBehaviour
 			MenuController._currentMenu.OnLevelExit(level);
 		}
 		LoadingScreen_Camera.enabled = true;
+		// a level left from the pause menu was frozen; the next one runs at normal speed
+		Time.timeScale = 1f;
 		Application.LoadLevel(SceneName(level));
 	}
 

@@ -153,10 +153,8 @@ public static class Rewards
 	{
 		if (string.IsNullOrEmpty(amount))
 			return new int[] { 1, 1 };
-		string[] parts = amount.Split(':');
-		int min = parts[0].Int();
-		int max = parts.Length > 1 ? parts[1].Int() : min;
-		return new int[] { min, Mathf.Max(min, max) };
+		int[] range = amount.IntRange();
+		return new int[] { range[0], Mathf.Max(range[0], range[1]) };
 	}
 
 	/// <summary>

@@ -63,7 +63,10 @@ namespace UnityEngine
 					if (type.IsInstanceOfType(c) && !(c is Behaviour b && !b.enabled)) found.Add(c);
 				}
 			}
-			return found.ToArray();
+			// an array of the type asked for, as Unity's, so callers may cast it to T[]
+			var typed = (Object[])Array.CreateInstance(type, found.Count);
+			found.CopyTo(typed);
+			return typed;
 		}
 
 		public static Object Instantiate(Object original) { return Engine.Clone(original, null, null); }

@@ -51,7 +51,9 @@ public static partial class SceneTable
 		Child(splash, "Loading Label", typeof(UILabel));
 		splash.connectToInternetWindow = Child(splash, "ConnectToInternetWindow");
 		Child(splash.connectToInternetWindow, "Desc", typeof(UILabel));
-		Child(splash.connectToInternetWindow, "RetryButton", typeof(GpcBtn));
+		var retry = Child(splash.connectToInternetWindow, "RetryButton", typeof(GpcBtn), typeof(UIButtonMessage)).GetComponent<UIButtonMessage>();
+		retry.target = splash.gameObject;
+		retry.functionName = "RetryConnection";
 
 		Root("Plugins", typeof(Plugins)).GetComponent<Plugins>().buildNumber = "1.0.0";
 		Root("InternetChecker", typeof(InternetChecker));

@@ -16,7 +16,7 @@ static class GameRun
 	/// <summary>
 	/// A fresh start; keepSave keeps the save of the run before, as a second start of the program would.
 	/// </summary>
-	public static MainControlScript Launch(bool keepSave = false)
+	public static MainControlScript Launch(bool keepSave = false, float seconds = 16f)
 	{
 		Player.Reset();
 		// A new process starts with no game data and reads the save file afresh.
@@ -25,7 +25,7 @@ static class GameRun
 		if (!keepSave && Directory.Exists(dataDir)) Directory.Delete(dataDir, true);
 		SceneTable.Register();
 		Player.Load(SceneTable.FirstScene);
-		Player.Step(16f);
+		Player.Step(seconds);
 		return MainControlScript.Instance;
 	}
 

@@ -102,3 +102,26 @@ public class LaunchTests : IDisposable
 		Assert.True(Player.HasQuit);
 	}
 }
+
+/// <summary>The launch waits for a valid time from the time server before it loads anything.</summary>
+public class NoInternetTests : IDisposable
+{
+	public void Dispose() { RG_PopUp.IsNetworkAvailable = true; Player.Reset(); }
+
+	[Fact]
+	public void WithoutTheTimeServerTheSplashAsksToConnectAndRetryGoesOn()
+	{
+		RG_PopUp.IsNetworkAvailable = false;
+		GameRun.Launch(seconds: 8f);
+
+		Assert.True(GameRun.Shows("ConnectToInternetWindow/Desc: Could not connect to server."), Player.Screen());
+		Assert.Null(MainControlScript.Instance);
+
+		RG_PopUp.IsNetworkAvailable = true;
+		Assert.True(Player.Tap("ConnectToInternetWindow/RetryButton"));
+		Player.Step(16f);
+
+		Assert.Equal("ParkScene", Application.loadedLevelName);
+		Assert.True(MainControlScript.Instance.initialized);
+	}
+}

@@ -55,7 +55,7 @@ public class InternetChecker : MonoBehaviour
 		retry = false;
 		nextCheckTime = Time.realtimeSinceStartup + checkInterval;
 		DateTime serverTime;
-		bool connected = AskTimeServer(out serverTime);
+		bool connected = RGTimeServer.TryGetTime(out serverTime);
 		bool changed = connected != hasInternet;
 		hasInternet = connected;
 
@@ -79,12 +79,4 @@ public class InternetChecker : MonoBehaviour
 		}
 	}
 
-	/// <summary>
-	/// The time server's answer, false when it can't be reached.
-	/// </summary>
-	static bool AskTimeServer(out DateTime serverTime)
-	{
-		serverTime = DateTime.Now;
-		return RG_PopUp.IsNetworkAvailable;
-	}
 }

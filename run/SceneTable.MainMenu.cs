@@ -6,14 +6,6 @@ public static partial class SceneTable
 	/// <summary>MainMenu: loaded additively by the park.</summary>
 	static void MainMenuScene()
 	{
-		// A button's UIButtonMessage sends functionName to target on a click.
-		void Message(GameObject button, Component target, string functionName)
-		{
-			var message = button.GetComponent<UIButtonMessage>();
-			message.target = target.gameObject;
-			message.functionName = functionName;
-		}
-
 		Root("GUICamera", typeof(Camera));
 		Root("INPUT", typeof(INPUT));
 
@@ -30,7 +22,7 @@ public static partial class SceneTable
 		{
 			GameObject radio = Child(options, option, typeof(RadioButtons));
 			foreach (string state in new[] { "On", "Off" })
-				Message(Child(radio, state, typeof(GpcBtn), typeof(UIButtonMessage)), options, option + state);
+				MessageButton(radio, state, options, option + state, typeof(GpcBtn));
 		}
 		Child(options.FindRecursive("HardCurrencySpendConfirm"), "RadioLabel", typeof(UILabel));
 		Child(mainMenu.uiAbout, "CreditsLabel", typeof(UILabel));
@@ -43,7 +35,7 @@ public static partial class SceneTable
 
 		var exitMenu = Root("ExitAppConfirmMenu", typeof(ExitAppConfirmMenu)).GetComponent<ExitAppConfirmMenu>();
 		exitMenu.menuRoot = Child(exitMenu, "MenuRoot");
-		Message(Child(exitMenu.menuRoot, "ConfirmButton", typeof(UIButtonMessage)), exitMenu, "ConfirmExitAppButton");
-		Message(Child(exitMenu.menuRoot, "CancelButton", typeof(UIButtonMessage)), exitMenu, "CloseButton");
+		MessageButton(exitMenu.menuRoot, "ConfirmButton", exitMenu, "ConfirmExitAppButton");
+		MessageButton(exitMenu.menuRoot, "CancelButton", exitMenu, "CloseButton");
 	}
 }

@@ -12,9 +12,8 @@ public static partial class SceneTable
 		var parkScript = park.GetComponent<ParkSceneScript>();
 		parkScript.OtherNormalModeButtons = Child(park, "OtherNormalModeButtons");
 		Child(parkScript.OtherNormalModeButtons, "Anchor Center");
-		parkScript.EditModeButtons = Child(park, "EditModeButtons");
-		Child(parkScript.EditModeButtons, "Normal");
-		Child(parkScript.EditModeButtons, "Purchase");
+		Root("UI Root", typeof(UIRoot));
+		parkScript.CharacterContollerPrefab = Player.Prefab("Character Controller");
 
 		GameObject topBar = Child(park, "TopBar", typeof(UIPanel));
 		parkScript.LevelText = Child(topBar, "Level", typeof(UILabel)).GetComponent<UILabel>();
@@ -28,12 +27,18 @@ public static partial class SceneTable
 		paths.uiEditMode = Child(park, "uiEditPaths").transform;
 		foreach (string button in new[] { "Cancel Button", "Confirm Button", "Delete Button" }) Child(paths.uiEditMode, button, typeof(GpcBtn));
 
-		Each(typeof(NoticeMenuScript));
+		NoticeMenu();
 		// The park's menus: while one of their roots is active, no other menu counts the park as free.
-		foreach (Type menu in new[] { typeof(BuildingUpgradingMenuScript), typeof(ConcessionMenuScript),
-			typeof(ExpansionMenuScript), typeof(SellMenuScript), typeof(TasksMenuScript), typeof(InventoryStorageMenu) })
+		foreach (Type menu in new[] { typeof(ExpansionMenuScript), typeof(SellMenuScript), typeof(TasksMenuScript), typeof(InventoryStorageMenu) })
 			parkScript.MenuRootsToCheck.Add(Menu(menu));
-		parkScript.MenuRootsToCheck.Add(StoreMenu());
+		GameObject storeRoot = StoreMenu();
+		parkScript.MenuRootsToCheck.Add(storeRoot);
+		parkScript.MenuRootsToCheck.Add(BuildingUpgradingMenu());
+		parkScript.MenuRootsToCheck.Add(ConcessionMenu());
+		parkScript.MenuRootsToCheck.Add(TimerSpeedUpMenu());
+		parkScript.MenuRootsToCheck.Add(PurchaseConfirmMenu());
+		ParkButtons(parkScript, storeRoot.transform.parent.GetComponent<StoreMenuScript>());
+		CharacterLocateMenu();
 		parkScript.MenuRootsToCheck.Add(LevelUpMenu());
 		GameObject root = Menu(typeof(CharacterUnlockMenu));
 		parkScript.MenuRootsToCheck.Add(root);
@@ -45,7 +50,7 @@ public static partial class SceneTable
 		parkScript.MenuRootsToCheck.Add(root);
 		Child(root, "TitleText", typeof(UILabel));
 		Child(root, "Desc", typeof(UILabel));
-		Child(Child(Child(root, "Options", typeof(UIGrid)), "Option Template", typeof(GpcBtn)), "Label", typeof(UILabel));
+		Child(Child(Child(root, "Options", typeof(UIGrid)), "Option Template", typeof(GpcBtn), typeof(BoxCollider)), "Label", typeof(UILabel));
 	}
 
 	/// <summary>A menu's object, named after its type, and the MenuRoot it shows and hides (returned).</summary>
@@ -63,20 +68,6 @@ public static partial class SceneTable
 		panel.horizontalScrollBar = Child(parent, "Scroll Bar", typeof(UIScrollBar)).GetComponent<UIScrollBar>();
 		itemTemplate = Child(Child(panel, "Grid", typeof(UIGrid)), "ItemTemplate");
 		return panel;
-	}
-
-	static GameObject StoreMenu()
-	{
-		GameObject root = Menu(typeof(StoreMenuScript));
-		var store = root.transform.parent.GetComponent<StoreMenuScript>();
-		store.ScrollParent = ScrollList(root, out store.ItemTemplate);
-		GameObject categories = Child(root, "CategoryButtons");
-		foreach (StoreMenuScript.StoreCategories category in Enum.GetValues(typeof(StoreMenuScript.StoreCategories)))
-			Child(categories, "NewItemIndicator_" + category);
-		GameObject info = Child(root, "BuildingInfo");
-		Child(info, "Dimmer", typeof(GpcBtn));
-		Child(info, "CloseInfoButton", typeof(GpcBtn));
-		return root;
 	}
 
 	/// <summary>The level-up menu: the level reached, the row of what it unlocks, and the button that closes it.</summary>

@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using UnityEngine;
 
 /// <summary>
@@ -18,6 +19,8 @@ public static partial class SceneTable
 		Player.RegisterScene("MainMenu", MainMenuScene);
 		Player.RegisterPrefab("InitObjects", InitObjects);
 		RegisterHunt();
+		RegisterPlaceables();
+		RegisterCharacters();
 	}
 
 	internal static GameObject Root(string name, params Type[] components)
@@ -43,6 +46,29 @@ public static partial class SceneTable
 		return go;
 	}
 
+	/// <summary>An NGUI button: a collider that takes the tap and a UIButtonMessage that sends functionName to target.</summary>
+	internal static GameObject MessageButton(GameObject parent, string name, Component target, string functionName, params Type[] components)
+	{
+		GameObject button = Child(parent, name, components);
+		button.AddComponent<BoxCollider>();
+		var message = button.AddComponent<UIButtonMessage>();
+		message.target = target.gameObject;
+		message.functionName = functionName;
+		return button;
+	}
+
+	/// <summary>A button whose tap the code hands on itself (GpcBtn.OnClickCallback).</summary>
+	internal static GpcBtn CodeButton(GameObject parent, string name)
+	{
+		return Child(parent, name, typeof(GpcBtn), typeof(BoxCollider)).GetComponent<GpcBtn>();
+	}
+
+	/// <summary>Sets an inspector field the component keeps private ([SerializeField]).</summary>
+	internal static void Set(Component component, string field, object value)
+	{
+		component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(component, value);
+	}
+
 	static void LoadFirst()
 	{
 		var splash = Root("SplashScreen", typeof(SplashScreenScript)).GetComponent<SplashScreenScript>();
@@ -51,13 +77,15 @@ public static partial class SceneTable
 		Child(splash, "Loading Label", typeof(UILabel));
 		splash.connectToInternetWindow = Child(splash, "ConnectToInternetWindow");
 		Child(splash.connectToInternetWindow, "Desc", typeof(UILabel));
-		var retry = Child(splash.connectToInternetWindow, "RetryButton", typeof(GpcBtn), typeof(UIButtonMessage)).GetComponent<UIButtonMessage>();
-		retry.target = splash.gameObject;
-		retry.functionName = "RetryConnection";
+		MessageButton(splash.connectToInternetWindow, "RetryButton", splash, "RetryConnection", typeof(GpcBtn));
 
-		Root("Plugins", typeof(Plugins)).GetComponent<Plugins>().buildNumber = "1.0.0";
-		Root("InternetChecker", typeof(InternetChecker));
-		Root("GoogleIABEventListener", typeof(GoogleIABEventListener));
+		var plugins = Root("Plugins", typeof(Plugins)).GetComponent<Plugins>();
+		plugins.buildNumber = "1.0.0";
+		// The store's products: the "IAP ID Google" of each Group_Currency pack.
+		plugins.IAP_IDs = new[] { "com.example.parkgame.gold_small", "com.example.parkgame.bucks_small" };
+		// The clock and the billing listener live through every scene.
+		Root("InternetChecker", typeof(InternetChecker), typeof(DONTDESTROYONLOAD));
+		Root("GoogleIABEventListener", typeof(GoogleIABEventListener), typeof(DONTDESTROYONLOAD));
 	}
 
 	/// <summary>SplashScreenScript.InitObjectsPrefab: the event managers wake before MainControlScript loads the data.</summary>

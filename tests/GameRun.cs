@@ -19,9 +19,11 @@ static class GameRun
 	public static MainControlScript Launch(bool keepSave = false, float seconds = 16f)
 	{
 		Player.Reset();
-		// A new process starts with no game data and reads the save file afresh.
+		// A new process starts with no game data and no popups, and reads the save file afresh.
 		GenericEditor.ClearAll();
 		typeof(Client).GetField("_ref", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		foreach (string popups in new[] { "open", "waiting" })
+			((System.Collections.IList)typeof(Popup).GetField(popups, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 		if (!keepSave && Directory.Exists(dataDir)) Directory.Delete(dataDir, true);
 		SceneTable.Register();
 		Player.Load(SceneTable.FirstScene);

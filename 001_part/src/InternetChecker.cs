@@ -5,7 +5,8 @@ using UnityEngine;
 /// Knows whether the game is online and keeps the trusted clock. It asks the time server when it
 /// wakes, every checkInterval seconds and whenever retry is set; the server answers with this
 /// machine's clock while the network (RG_PopUp.IsNetworkAvailable) is up, so the first answer
-/// gives a valid time. Until then dateTimeNow is the device clock. When the valid time
+/// gives a valid time. Until then dateTimeNow is the device clock; after it, the valid time plus the
+/// game's real time (Time.realtimeSinceStartup) passed since it arrived. When the valid time
 /// arrives, the gap from the clock used so far is reported through HasValidTimeHasChanged and
 /// OnGotValidTime with the old time.
 /// </summary>
@@ -27,13 +28,14 @@ public class InternetChecker : MonoBehaviour
 	float nextCheckTime;
 
 	/// <summary>
-	/// How far the trusted time is ahead of the device clock.
+	/// The trusted time that arrived, and Time.realtimeSinceStartup when it did.
 	/// </summary>
-	static TimeSpan serverOffset = TimeSpan.Zero;
+	DateTime validTime;
+	float validTimeRealtime;
 
 	public static DateTime dateTimeNow
 	{
-		get { return DateTime.Now + serverOffset; }
+		get { return m != null && m.hasValidTime ? m.validTime.AddSeconds(Time.realtimeSinceStartup - m.validTimeRealtime) : DateTime.Now; }
 	}
 
 	void Awake()
@@ -62,7 +64,8 @@ public class InternetChecker : MonoBehaviour
 		if (connected && !hasValidTime)
 		{
 			DateTime oldTime = dateTimeNow;
-			serverOffset = serverTime - DateTime.Now;
+			validTime = serverTime;
+			validTimeRealtime = Time.realtimeSinceStartup;
 			hasValidTime = true;
 			Debug.Log("[InternetChecker] Got valid time " + dateTimeNow + ", device clock was " + oldTime);
 			MainControlScript.HasValidTimeHasChanged(oldTime);

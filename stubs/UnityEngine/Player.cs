@@ -79,11 +79,15 @@ namespace UnityEngine
 		}
 		public static void Key(string name) { Key((KeyCode)Enum.Parse(typeof(KeyCode), name, true)); }
 
-		/// <summary>The text the screen shows: each active label's text with its object's path.</summary>
+		/// <summary>
+		/// The text the screen shows: each active label's text with its object's path; then each active
+		/// object that answers a tap (OnPress or OnClick) and has an enabled collider or a UI widget.
+		/// </summary>
 		public static string Screen()
 		{
 			var sb = new StringBuilder();
-			foreach (GameObject go in Engine.SceneObjects().Where(g => g.activeInHierarchy))
+			List<GameObject> shown = Engine.SceneObjects().Where(g => g.activeInHierarchy).ToList();
+			foreach (GameObject go in shown)
 			{
 				foreach (Component c in go.components)
 				{
@@ -93,6 +97,13 @@ namespace UnityEngine
 					object text = c.GetType().GetProperty("text")?.GetValue(c) ?? c.GetType().GetField("text")?.GetValue(c);
 					if (text is string s && s.Length > 0) sb.Append(PathOf(go)).Append(": ").Append(s.Replace("\n", " / ")).Append('\n');
 				}
+			}
+			foreach (GameObject go in shown)
+			{
+				if (!go.components.Any(c => (c is Collider col && col.enabled) || c is UIWidget)) continue;
+				if (go.components.OfType<MonoBehaviour>().Any(mb => mb.enabled
+					&& (Engine.FindMethod(mb.GetType(), "OnClick") != null || Engine.FindMethod(mb.GetType(), "OnPress", true, true) != null)))
+					sb.Append("tap ").Append(PathOf(go)).Append('\n');
 			}
 			return sb.ToString();
 		}

@@ -4,7 +4,7 @@ using UnityEngine;
 
 /// <summary>
 /// The host's part of the game's start: the scene table, the first scene, then frames driven by typed
-/// actions: tap PATH, key NAME, wait SECONDS, screen, quit. End of input quits.
+/// actions: tap PATH, drag PATH X Z, key NAME, wait SECONDS, screen, quit. End of input quits.
 /// </summary>
 public static class Program
 {
@@ -23,9 +23,14 @@ public static class Program
 				case "tap": Player.Tap(arg); break;
 				case "key": Player.Key(arg); break;
 				case "wait": Player.Step(float.Parse(arg, CultureInfo.InvariantCulture)); break;
+				case "drag":
+					string[] to = arg.Split(' ');
+					if (to.Length < 3) goto default;
+					Player.Drag(string.Join(" ", to, 0, to.Length - 2), float.Parse(to[to.Length - 2], CultureInfo.InvariantCulture), float.Parse(to[to.Length - 1], CultureInfo.InvariantCulture));
+					break;
 				case "screen": Console.Write(Player.Screen()); break;
 				case "quit": return 0;
-				default: Console.WriteLine("Commands: tap PATH, key NAME, wait SECONDS, screen, quit"); break;
+				default: Console.WriteLine("Commands: tap PATH, drag PATH X Z, key NAME, wait SECONDS, screen, quit"); break;
 			}
 		}
 		return 0;

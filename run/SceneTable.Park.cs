@@ -6,7 +6,7 @@ public static partial class SceneTable
 	/// <summary>ParkScene: the park, its top bar and the menus the park holds.</summary>
 	static void ParkScene()
 	{
-		Root("Main Camera", typeof(Camera)).tag = "MainCamera";
+		ParkCamera(Root("Main Camera", typeof(Camera))).tag = "MainCamera";
 		Root("CameraDragPlane", typeof(BoxCollider));
 		GameObject park = Root("ParkScene", typeof(ParkSceneScript), typeof(LayoutScript), typeof(PathNodesManager));
 		var parkScript = park.GetComponent<ParkSceneScript>();
@@ -21,16 +21,9 @@ public static partial class SceneTable
 		parkScript.SoftCurrencyText = Child(topBar, "SoftCurrency", typeof(UILabel)).GetComponent<UILabel>();
 		parkScript.HardCurrencyText = Child(topBar, "HardCurrency", typeof(UILabel)).GetComponent<UILabel>();
 
-		var paths = park.GetComponent<PathNodesManager>();
-		paths.directionalArrowsRoot = Child(park, "DirectionalArrows").transform;
-		for (int i = 0; i < 4; i++) Child(paths.directionalArrowsRoot, "Arrow" + i);
-		paths.uiEditMode = Child(park, "uiEditPaths").transform;
-		foreach (string button in new[] { "Cancel Button", "Confirm Button", "Delete Button" }) Child(paths.uiEditMode, button, typeof(GpcBtn));
-
 		NoticeMenu();
 		// The park's menus: while one of their roots is active, no other menu counts the park as free.
-		foreach (Type menu in new[] { typeof(ExpansionMenuScript), typeof(SellMenuScript), typeof(TasksMenuScript), typeof(InventoryStorageMenu) })
-			parkScript.MenuRootsToCheck.Add(Menu(menu));
+		parkScript.MenuRootsToCheck.Add(Menu(typeof(TasksMenuScript)));
 		GameObject storeRoot = StoreMenu();
 		parkScript.MenuRootsToCheck.Add(storeRoot);
 		parkScript.MenuRootsToCheck.Add(BuildingUpgradingMenu());
@@ -38,6 +31,7 @@ public static partial class SceneTable
 		parkScript.MenuRootsToCheck.Add(TimerSpeedUpMenu());
 		parkScript.MenuRootsToCheck.Add(PurchaseConfirmMenu());
 		ParkButtons(parkScript, storeRoot.transform.parent.GetComponent<StoreMenuScript>());
+		ParkEditing(parkScript);
 		CharacterLocateMenu();
 		parkScript.MenuRootsToCheck.Add(LevelUpMenu());
 		GameObject root = Menu(typeof(CharacterUnlockMenu));
@@ -53,10 +47,19 @@ public static partial class SceneTable
 		Child(Child(Child(root, "Options", typeof(UIGrid)), "Option Template", typeof(GpcBtn), typeof(BoxCollider)), "Label", typeof(UILabel));
 	}
 
+	/// <summary>The park's view: a perspective camera 30 up, looking down at 45 degrees over the middle of the land.</summary>
+	internal static GameObject ParkCamera(GameObject camera)
+	{
+		camera.GetComponent<Camera>().orthographic = false;
+		camera.transform.position = new Vector3(75f, 30f, 45f);
+		camera.transform.eulerAngles = new Vector3(45f, 0f, 0f);
+		return camera;
+	}
+
 	/// <summary>A menu's object, named after its type, and the MenuRoot it shows and hides (returned).</summary>
 	static GameObject Menu(Type type)
 	{
-		GameObject menuRoot = Child(Root(type.Name, type), "MenuRoot");
+		GameObject menuRoot = Child(Root(type.Name, type, typeof(UIPanel)), "MenuRoot");
 		menuRoot.transform.parent.GetComponent<MenuScript>().menuRoot = menuRoot;
 		return menuRoot;
 	}

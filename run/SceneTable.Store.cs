@@ -5,7 +5,7 @@ public static partial class SceneTable
 {
 	/// <summary>The "Prefab" of each Group_Buildings item (under Buildings/) and each Group_Decorations item.</summary>
 	static readonly string[] BuildingPrefabs = { "DuckCallFactory", "FishingHole" };
-	static readonly string[] DecorationPrefabs = { "WoodenBench", "OakTree", "FlagPole" };
+	static readonly string[] DecorationPrefabs = { "WoodenBench", "OakTree", "FlagPole", "WelcomeSign" };
 
 	/// <summary>What the store places: a building carries ConcessionScript (and ddBuilding, which brings out its character), a decoration DecorationScript.</summary>
 	static void RegisterPlaceables()
@@ -14,10 +14,12 @@ public static partial class SceneTable
 			Player.RegisterPrefab(ToolHelper.dirBuildings + prefab, () => Building(prefab));
 		foreach (string prefab in DecorationPrefabs)
 			Player.RegisterPrefab(ToolHelper.dirDecorations + prefab, () => Placeable(prefab, typeof(DecorationScript)));
+		// A path tile, laid by the path editor.
+		Player.RegisterPrefab(ToolHelper.dirDecorations + "path", () => Touchable(Root("path", typeof(PathNode))));
 		// A land plot (Group_ExpansionData "Prefab") shows its price tag in edit mode.
 		Player.RegisterPrefab(ToolHelper.dirExpansions + "ExpansionPlot", () =>
 		{
-			GameObject plot = Root("ExpansionPlot", typeof(ExpansionScript));
+			GameObject plot = Root("ExpansionPlot", typeof(ExpansionScript), typeof(BoxCollider));
 			GameObject priceTag = Root("ExpandableAreaFx");
 			Child(priceTag, "Template", typeof(LandExpansionInfo));
 			plot.GetComponent<ExpansionScript>().ExpandableAreaFx = priceTag;
@@ -28,8 +30,15 @@ public static partial class SceneTable
 	/// <summary>A placed object that is tapped and moved in edit mode; its art is a blank placeholder.</summary>
 	static GameObject Placeable(string name, params Type[] components)
 	{
-		GameObject obj = Root(name, components);
-		foreach (Type t in new[] { typeof(BoxCollider), typeof(ClickControllerScript), typeof(EditModeScript) }) obj.AddComponent(t);
+		GameObject obj = Touchable(Root(name, components));
+		obj.AddComponent<EditModeScript>();
+		return obj;
+	}
+
+	/// <summary>A world object that a finger picks and drags: its collider answers the ClickControllerScript's rays.</summary>
+	static GameObject Touchable(GameObject obj)
+	{
+		obj.AddComponent<ClickControllerScript>().collide = obj.AddComponent<BoxCollider>();
 		return obj;
 	}
 
@@ -46,13 +55,13 @@ public static partial class SceneTable
 	/// <summary>The park's normal-mode buttons (uiNormalMode) and the edit bar (uiEditMode).</summary>
 	static void ParkButtons(ParkSceneScript park, StoreMenuScript store)
 	{
-		GameObject uiNormalMode = park.NormalModeButtons = Child(park, "uiNormalMode");
+		GameObject uiNormalMode = park.NormalModeButtons = Child(park, "uiNormalMode", typeof(UIPanel));
 		park.btn_Store = MessageButton(Child(uiNormalMode, "Anchor Bottom Right"), "Store Button", store, "OpenMenu", typeof(GpcBtn)).GetComponent<GpcBtn>();
 		GameObject anchorTopRight = Child(uiNormalMode, "Anchor Top Right");
 		park.btn_OfferWall = MessageButton(anchorTopRight, "Offerwall Button", store, "ShowOfferWall", typeof(GpcBtn)).GetComponent<GpcBtn>();
 		park.btn_Video = MessageButton(anchorTopRight, "Video Reward Button", store, "ShowVideoAd", typeof(GpcBtn)).GetComponent<GpcBtn>();
 
-		GameObject uiEditMode = park.EditModeButtons = Child(park, "uiEditMode");
+		GameObject uiEditMode = park.EditModeButtons = Child(park, "uiEditMode", typeof(UIPanel));
 		Child(uiEditMode, "Normal");
 		Child(uiEditMode, "Purchase");
 		park.btnEdit_Confirm = MessageButton(uiEditMode, "btnEdit_Confirm", park, "ConfirmEditButton", typeof(GpcBtn)).GetComponent<GpcBtn>();
@@ -150,12 +159,18 @@ public static partial class SceneTable
 	{
 		GameObject root = Menu(typeof(BuildingUpgradingMenuScript));
 		Child(root, "TitleText", typeof(UILabel));
-		var timer = Child(root, "Timerbar", typeof(TimerBarScript)).GetComponent<TimerBarScript>();
-		timer.time = Child(timer, "Time", typeof(UILabel)).GetComponent<UILabel>();
-		CodeButton(root, "ButtonSpeedUp");
-		PriceButton(root, "ButtonCompleteNow");
+		TimerWithSpeedUps(root);
 		MessageButton(root, "CloseButton", root.transform.parent, "CloseButton");
 		return root;
+	}
+
+	/// <summary>A running timer's time left (Timerbar), its speed-up and its complete-now buttons.</summary>
+	static void TimerWithSpeedUps(GameObject parent)
+	{
+		var timer = Child(parent, "Timerbar", typeof(TimerBarScript)).GetComponent<TimerBarScript>();
+		timer.time = Child(timer, "Time", typeof(UILabel)).GetComponent<UILabel>();
+		CodeButton(parent, "ButtonSpeedUp");
+		PriceButton(parent, "ButtonCompleteNow");
 	}
 
 	/// <summary>A button that shows a price: its Cost and CurrencyIcon.</summary>

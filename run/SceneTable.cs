@@ -96,8 +96,10 @@ public static partial class SceneTable
 		GameObject root = Root("InitObjects", typeof(EventManager), typeof(MicroEventManager), typeof(MainControlScript), typeof(MiniGameManager));
 		root.GetComponent<MiniGameManager>().postGameLevelName = "ParkScene";
 		var main = root.GetComponent<MainControlScript>();
+		// The ground that a finger drags things and the camera over: a flat box as wide as the world.
 		main.CameraDragPlane = Child(root, "CameraDragPlane", typeof(BoxCollider));
-		main.CameraToDrag = Child(root, "DragCamera", typeof(Camera)).GetComponent<Camera>();
+		main.CameraDragPlane.GetComponent<BoxCollider>().size = new Vector3(10000f, 0f, 10000f);
+		main.CameraToDrag = ParkCamera(Child(root, "DragCamera", typeof(Camera))).GetComponent<Camera>();
 		return root;
 	}
 

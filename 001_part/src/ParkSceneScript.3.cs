@@ -17,13 +17,15 @@ public partial class ParkSceneScript : MonoBehaviour
 	bool musicCrossfadedOut;
 
 	/// <summary>
-	/// Finishes the park's set-up once the scene's objects are awake: the edit bar's two modes, the top bar's
+	/// Finishes the park's set-up once the scene's objects are awake: the camera, the edit bar's two modes, the top bar's
 	/// values, the main menu scene and the data caches. Then the park counts as loaded and the loading screen
 	/// that Awake held up is hidden.
 	/// </summary>
 	void Start()
 	{
 		mainCam = Camera.main;
+		// The controller pans, zooms and aims its touches through the park's camera.
+		mainControl.CameraToDrag = mainCam;
 		uiEditModeNormal = EditModeButtons.FindRecursive("Normal");
 		uiEditModePurchase = EditModeButtons.FindRecursive("Purchase");
 
@@ -42,6 +44,18 @@ public partial class ParkSceneScript : MonoBehaviour
 	}
 
 	#region Edit mode
+	/// <summary>The park's edit button: edit mode.</summary>
+	public void EditButton()
+	{
+		SetState(ParkSceneStates.Edit);
+	}
+
+	/// <summary>The edit bar's paths button: the path editor.</summary>
+	public void EditPathsButton()
+	{
+		SetState(ParkSceneStates.EditPaths);
+	}
+
 	/// <summary>
 	/// Makes obj the object being edited; null ends the current edit. While in edit mode an object takes
 	/// the selection only when the player touches it, and not while a bought object waits to be placed;

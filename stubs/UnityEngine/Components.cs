@@ -163,9 +163,43 @@ namespace UnityEngine
 		public bool enabled = true;
 		public bool isTrigger;
 		public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
-		public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { hitInfo = new RaycastHit(); return false; }
+		public virtual bool Raycast(Ray ray, out RaycastHit hitInfo, float distance) { hitInfo = new RaycastHit(); return false; }
 	}
-	public class BoxCollider : Collider { public Vector3 center; public Vector3 size = Vector3.one; }
+
+	/// <summary>A box that answers rays: the first point where a ray from outside enters it, as Unity's Collider.Raycast.</summary>
+	public class BoxCollider : Collider
+	{
+		public Vector3 center;
+		public Vector3 size = Vector3.one;
+
+		public override bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
+		{
+			hitInfo = new RaycastHit();
+			if (!enabled || !gameObject.activeInHierarchy) return false;
+			Quaternion toLocal = Quaternion.Inverse(transform.rotation);
+			Vector3 scale = transform.lossyScale;
+			Vector3 origin = toLocal * (ray.origin - transform.position) - Vector3.Scale(center, scale);
+			Vector3 direction = toLocal * ray.direction;
+			Vector3 half = Vector3.Scale(size, scale) * 0.5f;
+			float enter = float.NegativeInfinity, exit = float.PositiveInfinity;
+			for (int axis = 0; axis < 3; axis++)
+			{
+				float o = origin[axis], d = direction[axis], h = Math.Abs(half[axis]);
+				if (Math.Abs(d) < 1e-7f)
+				{
+					if (o < -h || o > h) return false;
+					continue;
+				}
+				float t1 = (-h - o) / d, t2 = (h - o) / d;
+				enter = Math.Max(enter, Math.Min(t1, t2));
+				exit = Math.Min(exit, Math.Max(t1, t2));
+			}
+			// A ray that starts inside the box, or misses it, or ends before it, does not hit.
+			if (enter > exit || enter < 0f || enter > distance) return false;
+			hitInfo = new RaycastHit { point = ray.GetPoint(enter), distance = enter, collider = this };
+			return true;
+		}
+	}
 	public class SphereCollider : Collider { public Vector3 center; public float radius = 0.5f; }
 	public class CapsuleCollider : Collider { public float radius = 0.5f, height = 2f; }
 	public class MeshCollider : Collider { public Mesh sharedMesh; }

@@ -371,6 +371,8 @@ namespace UnityEngine
 					object value = f.GetValue(c);
 					if (value is Object o ? (bool)o : value != null) continue;
 					Type ft = f.FieldType;
+					// A prefab holds no scene's camera: the script finds one (Camera.main) when it runs.
+					if (ft == typeof(Camera) && buildingAsset) continue;
 					object made = null;
 					if (ft == typeof(GameObject) || ft == typeof(Transform) || (typeof(Component).IsAssignableFrom(ft) && !ft.IsAbstract
 						&& ft != typeof(Component) && ft != typeof(Behaviour) && ft != typeof(MonoBehaviour)))

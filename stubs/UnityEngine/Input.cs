@@ -75,6 +75,18 @@ namespace UnityEngine
 			touchList.Add(new Touch { fingerId = 0, position = screenPoint, tapCount = 1, phase = TouchPhase.Began });
 		}
 
+		/// <summary>One finger at a screen point in a phase of its stroke (Began, Moved, Ended), for this frame; the mouse follows it.</summary>
+		internal static void Touch(Vector3 screenPoint, TouchPhase phase, Vector2 delta)
+		{
+			mousePosition = screenPoint;
+			mouseDown = phase == TouchPhase.Began;
+			mouseHeld = phase != TouchPhase.Ended;
+			mouseUp = phase == TouchPhase.Ended;
+			releaseMouseNext = false;
+			touchList.Clear();
+			touchList.Add(new Touch { fingerId = 0, position = screenPoint, deltaPosition = delta, tapCount = 1, phase = phase });
+		}
+
 		internal static void EndFrame()
 		{
 			down.Clear();

@@ -56,16 +56,44 @@ namespace UnityEngine
 			return Engine.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && ("/" + PathOf(g)).EndsWith(want, StringComparison.Ordinal));
 		}
 
-		/// <summary>Does what the UI camera does for a tap: press, release and click on the object, then a frame.</summary>
+		/// <summary>
+		/// Does what the UI camera does for a tap: press, release and click on the object, then a frame. A tap on
+		/// an object of the world (not under a UI panel) also touches the screen where the main camera shows it.
+		/// </summary>
 		public static bool Tap(string path)
 		{
 			GameObject go = Find(path);
 			if (!go) { Debug.Log("[Player] nothing to tap at " + path); return false; }
-			Camera cam = Camera.main;
-			Input.Press(cam ? cam.WorldToScreenPoint(go.transform.position) : new Vector3(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f, 0f));
+			if (go.GetComponentInParent<UIPanel>() == null)
+			{
+				Camera cam = Camera.main;
+				Input.Press(cam ? cam.WorldToScreenPoint(go.transform.position) : new Vector3(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f, 0f));
+			}
 			Engine.Send(go, "OnPress", true);
 			if (go) Engine.Send(go, "OnPress", false);
 			if (go) Engine.Send(go, "OnClick", null);
+			Frame();
+			return true;
+		}
+
+		/// <summary>
+		/// A finger presses the object where the main camera shows it, moves over the ground to the world point
+		/// (x, 0, z) and lifts: a frame each, as touches, with OnPress and OnDrag to the object as the UI camera sends.
+		/// </summary>
+		public static bool Drag(string path, float x, float z)
+		{
+			GameObject go = Find(path);
+			Camera cam = Camera.main;
+			if (!go || !cam) { Debug.Log("[Player] nothing to drag at " + path); return false; }
+			Vector3 from = cam.WorldToScreenPoint(go.transform.position), to = cam.WorldToScreenPoint(new Vector3(x, 0f, z));
+			Input.Touch(from, TouchPhase.Began, Vector2.zero);
+			Engine.Send(go, "OnPress", true);
+			Frame();
+			Input.Touch(to, TouchPhase.Moved, to - from);
+			if (go) Engine.Send(go, "OnDrag", (Vector2)(to - from));
+			Frame();
+			Input.Touch(to, TouchPhase.Ended, Vector2.zero);
+			if (go) Engine.Send(go, "OnPress", false);
 			Frame();
 			return true;
 		}

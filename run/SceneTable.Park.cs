@@ -12,7 +12,7 @@ public static partial class SceneTable
 		var parkScript = park.GetComponent<ParkSceneScript>();
 		parkScript.OtherNormalModeButtons = Child(park, "OtherNormalModeButtons");
 		Child(parkScript.OtherNormalModeButtons, "Anchor Center");
-		Root("UI Root", typeof(UIRoot));
+		SplashDooberTemplates(parkScript, Root("UI Root", typeof(UIRoot)));
 		parkScript.CharacterContollerPrefab = Player.Prefab("Character Controller");
 
 		GameObject topBar = Child(park, "TopBar", typeof(UIPanel));
@@ -23,7 +23,9 @@ public static partial class SceneTable
 
 		NoticeMenu();
 		// The park's menus: while one of their roots is active, no other menu counts the park as free.
-		parkScript.MenuRootsToCheck.Add(Menu(typeof(TasksMenuScript)));
+		parkScript.MenuRootsToCheck.Add(TasksMenu());
+		parkScript.MenuRootsToCheck.Add(TaskInProgressMenu());
+		parkScript.MenuRootsToCheck.Add(ItemLocateMenu());
 		GameObject storeRoot = StoreMenu();
 		parkScript.MenuRootsToCheck.Add(storeRoot);
 		parkScript.MenuRootsToCheck.Add(BuildingUpgradingMenu());
@@ -34,13 +36,10 @@ public static partial class SceneTable
 		ParkEditing(parkScript);
 		CharacterLocateMenu();
 		parkScript.MenuRootsToCheck.Add(LevelUpMenu());
-		GameObject root = Menu(typeof(CharacterUnlockMenu));
-		parkScript.MenuRootsToCheck.Add(root);
-		Child(Child(root, "Grid", typeof(UIGrid)), "ItemTemplate");
-		root = Menu(typeof(QuestCompletedMenu));
-		parkScript.MenuRootsToCheck.Add(root);
-		Child(Child(root, "Grid", typeof(UIGrid)), "RewardTemplate");
-		root = Menu(typeof(MessagePopupMenu));
+		parkScript.MenuRootsToCheck.Add(CharacterUnlockMenu());
+		parkScript.MenuRootsToCheck.Add(QuestCompletedMenu());
+		parkScript.MenuRootsToCheck.Add(QuestMenu(Child(parkScript.NormalModeButtons, "Anchor Bottom Left")).menuRoot);
+		GameObject root = Menu(typeof(MessagePopupMenu));
 		parkScript.MenuRootsToCheck.Add(root);
 		Child(root, "TitleText", typeof(UILabel));
 		Child(root, "Desc", typeof(UILabel));

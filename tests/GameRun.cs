@@ -19,11 +19,18 @@ static class GameRun
 	public static MainControlScript Launch(bool keepSave = false, float seconds = 16f)
 	{
 		Player.Reset();
-		// A new process starts with no game data and no popups, and reads the save file afresh.
+		// A new process starts with no game data, popups, queues or caches, and reads the save file afresh.
 		GenericEditor.ClearAll();
 		typeof(Client).GetField("_ref", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		foreach (string popups in new[] { "open", "waiting" })
 			((System.Collections.IList)typeof(Popup).GetField(popups, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+		ddCharacter.clickable = ConcessionScript.clickable = true;
+		QuestCompletedMenu.completedQuestsQueue.Clear();
+		CharacterDialogMenu.dialogsQueued.Clear();
+		SplashDooberScript.queuedDoobers.Clear();
+		foreach (var cache in new[] { (typeof(TasksMenuScript), "characterToolTasks"), (typeof(ToolHelper), "prerequisites") })
+			((System.Collections.IDictionary)cache.Item1.GetField(cache.Item2, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+		typeof(Rewards).GetField("locationsOfItem", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		if (!keepSave && Directory.Exists(dataDir)) Directory.Delete(dataDir, true);
 		SceneTable.Register();
 		Player.Load(SceneTable.FirstScene);

@@ -17,4 +17,12 @@ public class CharacterTask_GoToVehicleThenMoveAroundTown : MonoBehaviour
 			character.npcWalkScript.SetState(ParkWalkerScript.WalkerState.GoToBuilding, new SerializableSortedStrings("Destination", transform.position.Serialize()));
 		}
 	}
+
+	/// <summary>
+	/// Sent when the task is collected or taken away: the task's scene part goes.
+	/// </summary>
+	void FinishTaskAnimsAndDestroy()
+	{
+		Destroy(gameObject);
+	}
 }

@@ -48,9 +48,9 @@ public class CharacterUnlockMenu : MenuScript
 		{
 			Transform row = itemTemplate.CopyNGUI();
 			itemsShown.Add(row, component);
-			row.name = string.Format("{0} {1}", itemsShown.Count, component["ID"]);
-
 			ViewableItem item = GenericEditor.GetItem(component["ID"]);
+			row.name = string.Format("{0} {1}", itemsShown.Count, item["Display Name"]);
+
 			row.FindRecursive("Icon").SetIconKeepSizePreserveRatio(ToolHelper.GetIconPathWithName(item), true);
 			row.FindRecursive("Name").SetText(item["Display Name"]);
 			ToolHelper.SetRarityIcon(row.FindRecursive("RarityCircle"), item);

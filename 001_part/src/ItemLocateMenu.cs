@@ -334,7 +334,7 @@ public class ItemLocateMenu : MenuScript
 							metricData_Task_Go_Param_1 = "";
 						}
 
-						CloseButton ();
+						base.CloseButton ();
 					}));
 	}
 

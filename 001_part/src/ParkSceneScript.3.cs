@@ -35,6 +35,8 @@ public partial class ParkSceneScript : MonoBehaviour
 		UpdateSoftCurrency(mainControl.PlayerSoftCurrency);
 		UpdateHardCurrency(mainControl.PlayerHardCurrency);
 
+		// The quests count what happens in this park from now on.
+		QuestManager.RefreshQuests(false);
 		StartCoroutine(PrecacheMainMenu());
 		StartCoroutine(PrecacheToolData());
 		StartCoroutine(HackAutoCompleteQuests());

@@ -1,5 +1,5 @@
-// Stand-in for the Unity player's core: the object registry, the life cycle (Awake, OnEnable, Start, Update,
-// LateUpdate, OnDisable, OnDestroy, OnLevelWasLoaded), the frame loop, destruction, scene loading from the
+// Stand-in for the Unity player's core: the object registry, the life cycle (Awake, OnEnable, Start, FixedUpdate,
+// Update, LateUpdate, OnDisable, OnDestroy, OnLevelWasLoaded), the frame loop, destruction, scene loading from the
 // table the start registers, blank placeholders for inspector references, and Instantiate's cloning.
 using System;
 using System.Collections;
@@ -218,6 +218,8 @@ namespace UnityEngine
 				{
 					if (!mb.started && mb && mb.enabled && mb.gameObject.activeInHierarchy) { mb.started = true; Call(mb, "Start"); }
 				}
+				// One physics step a frame: FixedUpdate runs before Update.
+				foreach (MonoBehaviour mb in Running().ToList()) if (mb.started && mb && mb.enabled) Call(mb, "FixedUpdate");
 				foreach (MonoBehaviour mb in Running().ToList()) if (mb.started && mb && mb.enabled) Call(mb, "Update");
 				RunInvokes();
 				RunCoroutines(false);

@@ -17,6 +17,7 @@ public static partial class SceneTable
 		Player.RegisterScene("VarmintHunt", () => HuntGrounds(true));
 		Player.RegisterScene("Hunting", Hunting);
 		Player.RegisterPrefab(ShotgunPrefab, () => Gun("Double Barrel Shotgun"));
+		Player.RegisterPrefab("Weapons/Pump Shotgun", () => Gun("Pump Shotgun"));
 		Player.RegisterPrefab("Duck", () => Animal("Duck", true));
 		Player.RegisterPrefab("Prize Duck", () => Animal("Prize Duck", true, true));
 		Player.RegisterPrefab("Varmint", () => Animal("Varmint", false));
@@ -161,6 +162,35 @@ public static partial class SceneTable
 			Child(call, "Call", typeof(tk2dSprite));
 		}
 		Button(boostManager.boostUi, "PurchaseBoost");
+	}
+
+	/// <summary>
+	/// The park's door to the hunt: the menu its building opens (the cooldown with its speed-ups, the prizes, play)
+	/// and the list of a prize's possible rewards.
+	/// </summary>
+	static void MiniGameMenus(ParkSceneScript park)
+	{
+		GameObject root = Menu(typeof(LoadMiniGameMenu));
+		var menu = root.transform.parent.GetComponent<LoadMiniGameMenu>();
+		Child(root, "TitleText", typeof(UILabel));
+		GameObject ready = Child(root, "uiUnlocked");
+		Child(ready, "Desc", typeof(UILabel));
+		CodeButton(ready, "Confirm");
+		GameObject cooling = Child(root, "uiLocked");
+		Child(cooling, "Desc", typeof(UILabel));
+		TimerWithSpeedUps(cooling);
+		foreach (string prize in new[] { "ViewPrize1", "ViewPrize2", "ViewPrize3" }) MessageButton(root, prize, menu, prize);
+		MessageButton(root, "CloseButton", menu, "CloseButton");
+		park.MenuRootsToCheck.Add(root);
+
+		root = Menu(typeof(ViewPossibleRewardsMenu));
+		Child(root, "TitleText", typeof(UILabel));
+		GameObject row = Child(Child(Child(root, "DragPanel", typeof(UIPanel), typeof(UIDraggablePanel)), "Grid", typeof(UIGrid)), "ItemTemplate");
+		Child(row, "Desc", typeof(UILabel));
+		foreach (string icon in new[] { "Icon", "RarityCircle" }) Child(row, icon, typeof(UITexture));
+		Child(row, "QuestionMarkIcon");
+		MessageButton(root, "CloseButton", root.transform.parent, "CloseButton");
+		park.MenuRootsToCheck.Add(root);
 	}
 
 	/// <summary>A ReportButton of the hunt named after what it reports, with a text mesh when it shows a caption.</summary>

@@ -34,6 +34,7 @@ public static partial class SceneTable
 		parkScript.MenuRootsToCheck.Add(PurchaseConfirmMenu());
 		ParkButtons(parkScript, storeRoot.transform.parent.GetComponent<StoreMenuScript>());
 		ParkEditing(parkScript);
+		MiniGameMenus(parkScript);
 		CharacterLocateMenu();
 		parkScript.MenuRootsToCheck.Add(LevelUpMenu());
 		parkScript.MenuRootsToCheck.Add(CharacterUnlockMenu());

@@ -4,7 +4,7 @@ using UnityEngine;
 public static partial class SceneTable
 {
 	/// <summary>The "Prefab" of each Group_Buildings item (under Buildings/) and each Group_Decorations item.</summary>
-	static readonly string[] BuildingPrefabs = { "DuckCallFactory", "FishingHole", "BaitShop" };
+	static readonly string[] BuildingPrefabs = { "DuckCallFactory", "FishingHole", "BaitShop", "DuckBlind" };
 	static readonly string[] DecorationPrefabs = { "WoodenBench", "OakTree", "FlagPole", "WelcomeSign" };
 
 	/// <summary>What the store places: a building carries ConcessionScript (and ddBuilding, which brings out its character), a decoration DecorationScript.</summary>

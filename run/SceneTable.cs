@@ -18,6 +18,7 @@ public static partial class SceneTable
 		Player.RegisterScene("ParkScene", ParkScene);
 		Player.RegisterScene("MainMenu", MainMenuScene);
 		Player.RegisterPrefab("InitObjects", InitObjects);
+		Player.RegisterPrefab("Facebook Popup", () => Root("Facebook Popup", typeof(Prime31.facebookPopup)));
 		RegisterHunt();
 		RegisterPlaceables();
 		RegisterCharacters();
@@ -83,6 +84,8 @@ public static partial class SceneTable
 		plugins.buildNumber = "1.0.0";
 		// The store's products: the "IAP ID Google" of each Group_Currency pack.
 		plugins.IAP_IDs = new[] { "com.example.parkgame.gold_small", "com.example.parkgame.bucks_small" };
+		// The share popup a score post shows (Prime31's Facebook popup).
+		plugins.facebookPopupPrefab = Player.Prefab("Facebook Popup");
 		// The clock and the billing listener live through every scene.
 		Root("InternetChecker", typeof(InternetChecker), typeof(DONTDESTROYONLOAD));
 		Root("GoogleIABEventListener", typeof(GoogleIABEventListener), typeof(DONTDESTROYONLOAD));

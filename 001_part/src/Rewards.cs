@@ -271,8 +271,8 @@ public static class Rewards
 	}
 
 	/// <summary>
-	/// The UI data of what an item rewards, without giving it: the rows of
-	/// rewardGroup + item ID (default "Group_Rewards_"). With expandSubsets a subset row is listed
+	/// The UI data of what an item rewards, without giving it: the rows of the group rewardGroup
+	/// (default "Group_Rewards_" + item ID). With expandSubsets a subset row is listed
 	/// as each item it can draw. Currency rewards (the rows' and the item's own, see GiveRewards)
 	/// are listed only with includeCurrencies. rollAmounts and grant are as in GetRewardUiData.
 	/// </summary>
@@ -285,7 +285,7 @@ public static class Rewards
 				result.Add(GetRewardUiData(row, rollAmounts, grant));
 		}
 
-		List<ViewableItem> group = GenericEditor.GetGroup((rewardGroup ?? ToolHelper.Group_Rewards_) + item.ID);
+		List<ViewableItem> group = GenericEditor.GetGroup(rewardGroup ?? ToolHelper.Group_Rewards_ + item.ID);
 		if (group != null)
 		{
 			foreach (ViewableItem row in group)

@@ -143,11 +143,11 @@ public class TimerSpeedUpMenu : MenuScript
 
 	/// <summary>
 	/// The price to finish the timer now: the cost of the first bracket whose "Max Minutes" covers
-	/// the time left, at least 1 while time is left, 0 once it has run out.
+	/// the time left, at least 1 while time is left, 0 once it has run out or when no timer runs.
 	/// </summary>
 	public static int CalculateDynamicSpeedUpPrice(DateTimeWrapper FinishTime, MainControlScript.CurrencyTypes currencyType)
 	{
-		double minutesLeft = (FinishTime.time - InternetChecker.dateTimeNow).TotalMinutes;
+		double minutesLeft = FinishTime == null ? 0 : (FinishTime.time - InternetChecker.dateTimeNow).TotalMinutes;
 		if (minutesLeft <= 0)
 			return 0;
 

@@ -49,11 +49,17 @@ namespace UnityEngine
 			return string.Join("/", parts);
 		}
 
-		/// <summary>An active object by name or by the end of its path ("Menu/Button").</summary>
+		/// <summary>
+		/// An active object by name or by the end of its path ("Menu/Button"); "PATH#2" is the second of several
+		/// that the path names alike.
+		/// </summary>
 		public static GameObject Find(string path)
 		{
+			int nth = 1, hash = path.LastIndexOf('#');
+			if (hash > 0 && int.TryParse(path.Substring(hash + 1), out nth)) path = path.Substring(0, hash);
+			else nth = 1;
 			string want = "/" + path.Trim('/');
-			return Engine.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && ("/" + PathOf(g)).EndsWith(want, StringComparison.Ordinal));
+			return Engine.SceneObjects().Where(g => g.activeInHierarchy && ("/" + PathOf(g)).EndsWith(want, StringComparison.Ordinal)).Skip(nth - 1).FirstOrDefault();
 		}
 
 		/// <summary>
@@ -109,7 +115,8 @@ namespace UnityEngine
 
 		/// <summary>
 		/// The text the screen shows: each active label's text with its object's path; then each active
-		/// object that answers a tap (OnPress or OnClick) and has an enabled collider or a UI widget.
+		/// object that answers a tap (OnPress or OnClick) and has an enabled collider or a UI widget ("#2" after
+		/// the path of the second of several named alike).
 		/// </summary>
 		public static string Screen()
 		{
@@ -126,12 +133,15 @@ namespace UnityEngine
 					if (text is string s && s.Length > 0) sb.Append(PathOf(go)).Append(": ").Append(s.Replace("\n", " / ")).Append('\n');
 				}
 			}
+			var seen = new Dictionary<string, int>();
 			foreach (GameObject go in shown)
 			{
+				string path = PathOf(go);
+				seen[path] = seen.TryGetValue(path, out int n) ? n + 1 : 1;
 				if (!go.components.Any(c => (c is Collider col && col.enabled) || c is UIWidget)) continue;
 				if (go.components.OfType<MonoBehaviour>().Any(mb => mb.enabled
 					&& (Engine.FindMethod(mb.GetType(), "OnClick") != null || Engine.FindMethod(mb.GetType(), "OnPress", true, true) != null)))
-					sb.Append("tap ").Append(PathOf(go)).Append('\n');
+					sb.Append("tap ").Append(path).Append(seen[path] > 1 ? "#" + seen[path] : "").Append('\n');
 			}
 			return sb.ToString();
 		}

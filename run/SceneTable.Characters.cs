@@ -4,7 +4,7 @@ using UnityEngine;
 public static partial class SceneTable
 {
 	/// <summary>The "Prefab" of each Group_Characters item, under Character Prefabs/.</summary>
-	static readonly string[] CharacterPrefabs = { "Willie", "Earl" };
+	static readonly string[] CharacterPrefabs = { "Willie", "Earl", "Maggie", "Duckling" };
 
 	/// <summary>
 	/// A park character: the controller the park spawns (ParkSceneScript.CharacterContollerPrefab: ddCharacter walking

@@ -45,6 +45,7 @@ public static partial class SceneTable
 		Child(root, "TitleText", typeof(UILabel));
 		Child(root, "Desc", typeof(UILabel));
 		Child(Child(Child(root, "Options", typeof(UIGrid)), "Option Template", typeof(GpcBtn), typeof(BoxCollider)), "Label", typeof(UILabel));
+		ParkEvents(parkScript, topBar, root.transform.parent.GetComponent<MessagePopupMenu>());
 	}
 
 	/// <summary>The park's view: a perspective camera 30 up, looking down at 45 degrees over the middle of the land.</summary>

@@ -91,8 +91,13 @@ public static partial class SceneTable
 		store.NotificationText = Child(root, "NotificationText", typeof(UILabel)).GetComponent<UILabel>();
 		MessageButton(root, "CloseButton", store, "CloseButton");
 
-		GameObject tabs = Child(Child(root, "ScaleFix"), "CategoreyButtons");
+		GameObject scaleFix = Child(root, "ScaleFix");
+		GameObject tabs = Child(scaleFix, "CategoreyButtons");
 		Set(store, "categoryButtonsNormal", tabs);
+		// An event's store shows the event's icon in place of the tabs.
+		GameObject eventTabs = Child(scaleFix, "CategoreyButtonsEvent");
+		Child(eventTabs, "Icon", typeof(UITexture));
+		Set(store, "categoryButtonsEvent", eventTabs);
 		var tabData = new[] {
 			(StoreMenuScript.StoreCategories.charBuildings, "ButtonCharBuildings", "CharBuildingsButton"),
 			(StoreMenuScript.StoreCategories.buildings, "ButtonBuildings", "BuildingsButton"),

@@ -22,6 +22,7 @@ public static partial class SceneTable
 		RegisterHunt();
 		RegisterPlaceables();
 		RegisterCharacters();
+		RegisterEvents();
 	}
 
 	internal static GameObject Root(string name, params Type[] components)

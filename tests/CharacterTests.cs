@@ -165,6 +165,9 @@ public class CharacterTests : IDisposable
 		Player.Step(3f);
 		Player.Tap("LevelUpMenuScript/MenuRoot/CloseButton");
 		Player.Step(1f);
+		// Level 2 starts the Harvest Festival, whose intro comes up once.
+		Assert.True(Player.Tap("EventStartMenu/MenuRoot/CloseButton"), Player.Screen());
+		Player.Step(1f);
 
 		Player.Tap("(NPC) Willie");
 		Player.Step(3f);

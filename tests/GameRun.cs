@@ -25,6 +25,8 @@ static class GameRun
 		foreach (string popups in new[] { "open", "waiting" })
 			((System.Collections.IList)typeof(Popup).GetField(popups, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 		ddCharacter.clickable = ConcessionScript.clickable = true;
+		InternetChecker.OnGotValidTime = null;
+		MenuScript.OnMenuOpenedCallback = MenuScript.OnMenuClosedCallback = null;
 		QuestCompletedMenu.completedQuestsQueue.Clear();
 		CharacterDialogMenu.dialogsQueued.Clear();
 		SplashDooberScript.queuedDoobers.Clear();

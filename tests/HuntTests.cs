@@ -36,7 +36,7 @@ public class HuntTests : IDisposable
 	{
 		Assert.True(Player.Tap("ParentOfAllPlaceableObjects/Duck Blind"));
 		Player.Step(0.5f);
-		Assert.True(Player.Tap("uiUnlocked/Confirm"), Player.Screen());
+		Assert.True(Player.Tap("uiUnlocked/Confirm"), "no Confirm\n" + Player.Screen());
 		Player.Step(8f);
 		Assert.True(GameRun.Shows("StartHunt/Text: Start Hunt"), Player.Screen());
 	}
@@ -62,7 +62,7 @@ public class HuntTests : IDisposable
 
 		ShootADuckAhead();
 		int score = HuntController.m.duckHuntScore;
-		Assert.True(score >= 100, "a duck in the line of fire is hit");
+		Assert.True(score >= 100, "a duck in the line of fire is hit\n" + Player.Screen());
 		Player.Step(70f);
 		Assert.True(GameRun.Shows("ResultsScreen/Score: " + score), Player.Screen());
 

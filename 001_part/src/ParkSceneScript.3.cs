@@ -35,8 +35,10 @@ public partial class ParkSceneScript : MonoBehaviour
 		UpdateSoftCurrency(mainControl.PlayerSoftCurrency);
 		UpdateHardCurrency(mainControl.PlayerHardCurrency);
 
-		// The quests count what happens in this park from now on.
+		// The quests count what happens in this park from now on; running events and the event characters
+		// bought come back into it.
 		QuestManager.RefreshQuests(false);
+		EventManager.m.ParkSceneLoaded();
 		StartCoroutine(PrecacheMainMenu());
 		StartCoroutine(PrecacheToolData());
 		StartCoroutine(HackAutoCompleteQuests());

@@ -4,7 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// The host's part of the game's start: the scene table, the first scene, then frames driven by typed
-/// actions: tap PATH, drag PATH X Z, key NAME, wait SECONDS, screen, quit. End of input quits.
+/// actions: tap PATH, drag PATH X Z, slide PATH VALUE, key NAME, pause, resume, wait SECONDS, screen, quit. End of
+/// input quits.
 /// </summary>
 public static class Program
 {
@@ -28,9 +29,16 @@ public static class Program
 					if (to.Length < 3) goto default;
 					Player.Drag(string.Join(" ", to, 0, to.Length - 2), float.Parse(to[to.Length - 2], CultureInfo.InvariantCulture), float.Parse(to[to.Length - 1], CultureInfo.InvariantCulture));
 					break;
+				case "slide":
+					int space = arg.LastIndexOf(' ');
+					if (space < 0) goto default;
+					Player.Slide(arg.Substring(0, space), float.Parse(arg.Substring(space + 1), CultureInfo.InvariantCulture));
+					break;
+				case "pause": Player.Pause(true); break;
+				case "resume": Player.Pause(false); break;
 				case "screen": Console.Write(Player.Screen()); break;
 				case "quit": return 0;
-				default: Console.WriteLine("Commands: tap PATH, drag PATH X Z, key NAME, wait SECONDS, screen, quit"); break;
+				default: Console.WriteLine("Commands: tap PATH, drag PATH X Z, slide PATH VALUE, key NAME, pause, resume, wait SECONDS, screen, quit"); break;
 			}
 		}
 		return 0;

@@ -6,13 +6,14 @@ public static partial class SceneTable
 	/// <summary>ParkScene: the park, its top bar and the menus the park holds.</summary>
 	static void ParkScene()
 	{
-		ParkCamera(Root("Main Camera", typeof(Camera))).tag = "MainCamera";
+		GameObject parkCamera = ParkCamera(Root("Main Camera", typeof(Camera)));
+		parkCamera.tag = "MainCamera";
 		Root("CameraDragPlane", typeof(BoxCollider));
 		GameObject park = Root("ParkScene", typeof(ParkSceneScript), typeof(LayoutScript), typeof(PathNodesManager));
 		var parkScript = park.GetComponent<ParkSceneScript>();
 		parkScript.OtherNormalModeButtons = Child(park, "OtherNormalModeButtons");
 		Child(parkScript.OtherNormalModeButtons, "Anchor Center");
-		SplashDooberTemplates(parkScript, Root("UI Root", typeof(UIRoot)));
+		SplashDooberTemplates(parkScript, Root("UI Root", typeof(UIRoot), typeof(UIPanel)), parkCamera.GetComponent<Camera>());
 		parkScript.CharacterContollerPrefab = Player.Prefab("Character Controller");
 
 		GameObject topBar = Child(park, "TopBar", typeof(UIPanel));

@@ -49,13 +49,19 @@ public static partial class SceneTable
 
 	/// <summary>
 	/// The pop-ups a reward flies in (ParkSceneScript.splashDooberTemplate and the perfect one), under the UI root:
-	/// the reward's icon, amount, name and rarity, on a circle of its rarity.
+	/// the reward's icon, amount, name and rarity, on a circle of its rarity, seen from the park's camera.
 	/// </summary>
-	static void SplashDooberTemplates(ParkSceneScript park, GameObject uiRoot)
+	static void SplashDooberTemplates(ParkSceneScript park, GameObject uiRoot, Camera parkCamera)
 	{
 		SplashDooberScript Template(string name)
 		{
-			var doober = Child(uiRoot, name, typeof(SplashDooberScript), typeof(BoxCollider)).GetComponent<SplashDooberScript>();
+			var doober = Child(uiRoot, name, typeof(SplashDooberScript), typeof(Animation)).GetComponent<SplashDooberScript>();
+			doober.attachObjCamera = parkCamera;
+			// A tap on a waiting pop-up sends it on to the top bar.
+			doober.gameObject.AddComponent<BoxCollider>();
+			var tap = doober.gameObject.AddComponent<UIButtonMessage>();
+			tap.target = doober.gameObject;
+			tap.functionName = "OnGotClicked";
 			doober.Icon = Child(doober, "Icon", typeof(UITexture)).transform;
 			doober.AmountText = Child(doober, "AmountText", typeof(UILabel)).GetComponent<UILabel>();
 			doober.NameText = Child(doober, "NameText", typeof(UILabel)).GetComponent<UILabel>();

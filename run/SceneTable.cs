@@ -87,6 +87,12 @@ public static partial class SceneTable
 		plugins.IAP_IDs = new[] { "com.example.parkgame.gold_small", "com.example.parkgame.bucks_small" };
 		// The share popup a score post shows (Prime31's Facebook popup).
 		plugins.facebookPopupPrefab = Player.Prefab("Facebook Popup");
+		// The Play Games achievements and the game event that grants each (Achievements.Grant).
+		plugins.Achiev_Helper = new[] { "AnimalKilled", "MiniGameFinished" };
+		plugins.Achiev_IDs = new[] { "achievement_first_duck", "achievement_first_hunt" };
+		plugins.achievementNames = new[] { "First Duck", "First Hunt" };
+		plugins.URLachievementIcons = new[] { "", "" };
+		plugins.leaderboardDuckID = "leaderboard_duck_hunt";
 		// The clock and the billing listener live through every scene.
 		Root("InternetChecker", typeof(InternetChecker), typeof(DONTDESTROYONLOAD));
 		Root("GoogleIABEventListener", typeof(GoogleIABEventListener), typeof(DONTDESTROYONLOAD));
@@ -97,7 +103,7 @@ public static partial class SceneTable
 	{
 		// MiniGameManager rides beside MainControlScript: the park starts the hunt through it, and it keeps the
 		// hunt's data through the scene loads and then loads the park again.
-		GameObject root = Root("InitObjects", typeof(EventManager), typeof(MicroEventManager), typeof(MainControlScript), typeof(MiniGameManager));
+		GameObject root = Root("InitObjects", typeof(EventManager), typeof(MicroEventManager), typeof(MainControlScript), typeof(MiniGameManager), typeof(AudioSource), typeof(Sound));
 		root.GetComponent<MiniGameManager>().postGameLevelName = "ParkScene";
 		var main = root.GetComponent<MainControlScript>();
 		// The ground that a finger drags things and the camera over: a flat box as wide as the world.

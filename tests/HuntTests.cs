@@ -163,7 +163,7 @@ public class HuntTests : IDisposable
 	}
 
 	[Fact]
-	public void TheResultsShareGoesToTheSignedOutFacebookAndNothingIsPosted()
+	public void TheResultsShareGoesToTheSignedOutFacebookAndTheRoundsAchievementStaysPending()
 	{
 		WithDuckBlind();
 		Play();
@@ -177,6 +177,9 @@ public class HuntTests : IDisposable
 		Assert.NotNull(Player.Find("Facebook Popup(Clone)"));
 		Assert.False(PlayerPrefs.HasKey("SentFacebookInfo"));
 		Assert.False(PlayGameServices.isSignedIn());
+		Assert.Equal("pending", PlayerPrefs.GetString("achievement_first_hunt"));
+		Player.Pause(false);
+		Assert.Equal("pending", PlayerPrefs.GetString("achievement_first_hunt"));
 		Assert.Empty(Player.Exceptions);
 	}
 }

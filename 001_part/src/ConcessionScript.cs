@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -158,14 +159,17 @@ public class ConcessionScript : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Pays the building's "Soft Currency Reward" and "XP Reward" and starts the next collection.
+	/// Pays the building's "Soft Currency Reward" and "XP Reward", shows them flying from the building
+	/// and starts the next collection.
 	/// </summary>
 	void Collect()
 	{
 		concessionData.lastCollectTime = InternetChecker.dateTimeNow;
 		readyToCollect = false;
-		Pay("Soft Currency Reward", MainControlScript.CurrencyTypes.SoftCurrency);
-		Pay("XP Reward", MainControlScript.CurrencyTypes.XP);
+		List<SerializableSortedStrings> rows = new List<SerializableSortedStrings>();
+		ParkSceneScript.AddRewardRow(rows, "Soft Currency", data["Soft Currency Reward"]);
+		ParkSceneScript.AddRewardRow(rows, "XP", data["XP Reward"]);
+		SplashDooberScript.QueueSplashDoobers(rows.Select(row => Rewards.ApplyReward(row)).ToList(), gameObject);
 		MainControlScript.Save();
 	}
 

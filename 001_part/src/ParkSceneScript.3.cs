@@ -418,7 +418,7 @@ public partial class ParkSceneScript : MonoBehaviour
 		MainControlScript.Save();
 	}
 
-	static void AddRewardRow(List<SerializableSortedStrings> rows, string rewardType, string amount)
+	internal static void AddRewardRow(List<SerializableSortedStrings> rows, string rewardType, string amount)
 	{
 		if (amount.Int() > 0)
 			rows.Add(new SerializableSortedStrings("Reward Type", rewardType, "Amount", amount));

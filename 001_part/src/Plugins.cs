@@ -842,7 +842,7 @@ public class Plugins : MonoBehaviour
 
     public void checkPendingAchievements()
     {
-        if (!InternetChecker.m.hasInternet)
+        if (!InternetChecker.m.hasInternet || !PlayGameServices.isSignedIn())
         {
             return;
         }

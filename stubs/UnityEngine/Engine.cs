@@ -49,6 +49,7 @@ namespace UnityEngine
 			prefabs.Clear();
 			quit = false;
 			Time.Reset();
+			Random.seed = 1;
 			Input.Reset();
 			PlayerPrefs.Reload();
 			Application.loadedLevelName = "";

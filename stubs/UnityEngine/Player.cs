@@ -104,6 +104,23 @@ namespace UnityEngine
 			return true;
 		}
 
+		/// <summary>A finger moves the slider at the path to a value from 0 to 1 (its thumb's place), as NGUI reports it.</summary>
+		public static bool Slide(string path, float value)
+		{
+			UISlider slider = Find(path)?.GetComponent<UISlider>();
+			if (slider == null) { Debug.Log("[Player] no slider at " + path); return false; }
+			slider.sliderValue = value;
+			Frame();
+			return true;
+		}
+
+		/// <summary>The phone's home button (true) and the return to the game (false): every object hears OnApplicationPause.</summary>
+		public static void Pause(bool paused)
+		{
+			foreach (GameObject go in Engine.SceneObjects()) if (go && go.activeInHierarchy) Engine.Send(go, "OnApplicationPause", paused);
+			Frame();
+		}
+
 		/// <summary>A key pressed for one frame and released the next (Escape is the phone's back button).</summary>
 		public static void Key(KeyCode key)
 		{
@@ -114,7 +131,7 @@ namespace UnityEngine
 		public static void Key(string name) { Key((KeyCode)Enum.Parse(typeof(KeyCode), name, true)); }
 
 		/// <summary>
-		/// The text the screen shows: each active label's text with its object's path; then each active
+		/// The text the screen shows: each active label's text (and slider's value) with its object's path; then each active
 		/// object that answers a tap (OnPress or OnClick) and has an enabled collider or a UI widget ("#2" after
 		/// the path of the second of several named alike).
 		/// </summary>
@@ -132,6 +149,8 @@ namespace UnityEngine
 					object text = c.GetType().GetProperty("text")?.GetValue(c) ?? c.GetType().GetField("text")?.GetValue(c);
 					if (text is string s && s.Length > 0) sb.Append(PathOf(go)).Append(": ").Append(s.Replace("\n", " / ")).Append('\n');
 				}
+				UISlider slider = go.GetComponent<UISlider>();
+				if (slider != null) sb.Append(PathOf(go)).Append(": ").Append(slider.sliderValue.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)).Append('\n');
 			}
 			var seen = new Dictionary<string, int>();
 			foreach (GameObject go in shown)

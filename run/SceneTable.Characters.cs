@@ -4,7 +4,7 @@ using UnityEngine;
 public static partial class SceneTable
 {
 	/// <summary>The "Prefab" of each Group_Characters item, under Character Prefabs/.</summary>
-	static readonly string[] CharacterPrefabs = { "Willie", "Earl", "Maggie", "Duckling" };
+	static readonly string[] CharacterPrefabs = { "Willie", "Earl", "Maggie", "Duckling", "Jase", "Bob" };
 
 	/// <summary>
 	/// A park character: the controller the park spawns (ParkSceneScript.CharacterContollerPrefab: ddCharacter walking
@@ -78,7 +78,7 @@ public static partial class SceneTable
 			Child(row, label, typeof(UILabel));
 		foreach (string icon in new[] { "CurrencyIcon", "Chance Icon", "RarityCircle", "Required Icon" }) Child(row, icon, typeof(UITexture));
 		CodeButton(Child(row, "uiUnLocked"), "StartButton");
-		MessageButton(root, "CloseButton", menu, "CloseButton");
+		MessageButton(Child(root, "Anchor Right"), "CloseButton", menu, "CloseButton");
 		return root;
 	}
 

@@ -23,8 +23,16 @@ public static partial class SceneTable
 
 		var paths = park.GetComponent<PathNodesManager>();
 		paths.directionalArrowsRoot = Child(park, "DirectionalArrows", typeof(UIPanel)).transform;
-		for (int i = 0; i < 4; i++) Child(Child(paths.directionalArrowsRoot, "Arrow" + i, typeof(BoxCollider)), "Image", typeof(UITexture));
+		// Arrow0 .. Arrow3 stand a tile forward, right, back and left of the last tile.
+		Vector3[] ways = { Vector3.forward, Vector3.right, Vector3.back, Vector3.left };
+		for (int i = 0; i < 4; i++)
+		{
+			GameObject arrow = Child(paths.directionalArrowsRoot, "Arrow" + i, typeof(BoxCollider));
+			arrow.transform.localPosition = ways[i] * 3f;
+			Child(arrow, "Image", typeof(UITexture));
+		}
 		paths.uiEditMode = Child(park, "uiEditPaths", typeof(UIPanel)).transform;
+		park.PathsModeButtons = paths.uiEditMode.gameObject;
 		park.btnEditPaths_Cancel = MessageButton(paths.uiEditMode.gameObject, "Cancel Button", paths, "CancelButton", typeof(GpcBtn)).GetComponent<GpcBtn>();
 		park.btnEditPaths_Confirm = MessageButton(paths.uiEditMode.gameObject, "Confirm Button", paths, "ConfirmButton", typeof(GpcBtn)).GetComponent<GpcBtn>();
 		park.btnEditPaths_Delete = MessageButton(paths.uiEditMode.gameObject, "Delete Button", paths, "DeletePathsButton", typeof(GpcBtn)).GetComponent<GpcBtn>();

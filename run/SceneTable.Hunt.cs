@@ -140,7 +140,8 @@ public static partial class SceneTable
 			Child(threshold, "ThresholdValue", typeof(tk2dTextMesh));
 			Child(threshold, "ThresholdValueBottom", typeof(tk2dTextMesh));
 			// a crate is tapped to open it
-			hunt.resultBoxes[i] = Child(results, "crate" + (i + 1), typeof(ReportButton), typeof(BoxCollider), typeof(MeshRenderer));
+			hunt.resultBoxes[i] = Button(results, "prizeCrate" + (i + 1), null, "crate" + (i + 1)).gameObject;
+			hunt.resultBoxes[i].AddComponent<MeshRenderer>();
 			hunt.resultFrames[i] = Child(results, "Frame" + (i + 1), typeof(tk2dSprite)).GetComponent<tk2dSprite>();
 			GameObject reward = Child(results, "Reward" + (i + 1));
 			hunt.resultRewards[i] = reward;
@@ -152,7 +153,7 @@ public static partial class SceneTable
 			Child(reward, "Unlocked");
 		}
 
-		GameObject boosts = Root("BoostManager", typeof(BoostMangerScript));
+		GameObject boosts = Child(root, "BoostManager", typeof(BoostMangerScript));
 		var boostManager = boosts.GetComponent<BoostMangerScript>();
 		boostManager.boostUi = Child(boosts, "BoostUi");
 		foreach (string type in new[] { "ChainLightning", "Explosion", "FreezeTime", "IceShot", "NoReload", "ScoreX2" })

@@ -47,6 +47,26 @@ public static partial class SceneTable
 		Child(root, "Desc", typeof(UILabel));
 		Child(Child(Child(root, "Options", typeof(UIGrid)), "Option Template", typeof(GpcBtn), typeof(BoxCollider)), "Label", typeof(UILabel));
 		ParkEvents(parkScript, topBar, root.transform.parent.GetComponent<MessagePopupMenu>());
+		parkScript.MenuRootsToCheck.Add(CharacterDialogMenu());
+		parkScript.MenuRootsToCheck.Add(CraftingMenu());
+		Child(Child(Root("RecipesActiveDisplay", typeof(RecipesActiveDisplay)), "Grid", typeof(UIGrid)), "Template");
+
+		// Willie lives in the park from the start; the tutorial stands him at the beaver dam.
+		parkScript.residentCharacterIDs = new[] { "8793dc5f-ab45-461d-a756-e90ad096ee67" };
+		parkScript.residentCharacterSpawnPoint = new Vector3(60f, 0f, 50f);
+		GameObject uiCommon = Child(park, "uiCommon", typeof(UIPanel)), popup = Child(park, "Popup", typeof(UIPanel));
+		parkScript.allUi = new[] { uiCommon, parkScript.NormalModeButtons, parkScript.EditModeButtons, topBar, popup };
+		ParkTutorial(parkScript, uiCommon, popup);
+	}
+
+	/// <summary>The cooking menu a Kitchen opens: a row per recipe under its title.</summary>
+	static GameObject CraftingMenu()
+	{
+		GameObject root = Menu(typeof(CraftingMenu));
+		Child(root, "TitleText", typeof(UILabel));
+		Child(Child(Child(root, "ScrollParent", typeof(UIPanel), typeof(UIDraggablePanel)), "Grid", typeof(UIGrid)), "ItemTemplate");
+		MessageButton(root, "CloseButton", root.transform.parent, "CloseButton");
+		return root;
 	}
 
 	/// <summary>The park's view: a perspective camera 30 up, looking down at 45 degrees over the middle of the land.</summary>
@@ -85,7 +105,7 @@ public static partial class SceneTable
 		Child(item, "ItemName", typeof(UILabel));
 		Child(item, "ItemIcon", typeof(UITexture));
 		Child(Child(item, "Character"), "CharacterIcon", typeof(UITexture));
-		var close = Child(root, "CloseButton", typeof(UIButtonMessage)).GetComponent<UIButtonMessage>();
+		var close = Child(root, "CloseButton", typeof(UIButtonMessage), typeof(BoxCollider)).GetComponent<UIButtonMessage>();
 		close.target = menu.gameObject;
 		close.functionName = "CloseButton";
 		return root;

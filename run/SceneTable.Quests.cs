@@ -18,7 +18,7 @@ public static partial class SceneTable
 		GpcBtn info = CodeButton(objective, "ItemInfoBtn");
 		Child(info, "ItemIcon", typeof(UITexture));
 		Child(info, "RarityCircle", typeof(UITexture));
-		MessageButton(root, "CloseButton", menu, "CloseButton");
+		MessageButton(root, "CloseButton", menu, "CloseButton", typeof(GpcBtn));
 
 		GameObject tray = Child(menu, "ActiveQuestsTable", typeof(UIPanel));
 		GameObject quest = Child(Child(Child(tray, "ScrollParentQuests", typeof(UIDraggablePanel)), "Grid", typeof(UIGrid)), "QuestTemplate", typeof(GpcBtn), typeof(BoxCollider));

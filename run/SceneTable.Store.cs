@@ -67,7 +67,6 @@ public static partial class SceneTable
 		park.btnEdit_Confirm = MessageButton(uiEditMode, "btnEdit_Confirm", park, "ConfirmEditButton", typeof(GpcBtn)).GetComponent<GpcBtn>();
 		park.btnEdit_Cancel = MessageButton(uiEditMode, "btnEdit_Cancel", park, "CancelEditButton", typeof(GpcBtn)).GetComponent<GpcBtn>();
 		uiEditMode.SetActive(false);
-		park.allUi = new[] { uiNormalMode, uiEditMode, park.LevelText.transform.parent.gameObject };
 	}
 
 	/// <summary>Timed notices, and the window that says a price can't be paid.</summary>

@@ -23,6 +23,7 @@ public static partial class SceneTable
 		RegisterPlaceables();
 		RegisterCharacters();
 		RegisterEvents();
+		RegisterTutorialProps();
 	}
 
 	internal static GameObject Root(string name, params Type[] components)

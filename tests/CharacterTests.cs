@@ -31,11 +31,21 @@ public class CharacterTests : IDisposable
 		return main;
 	}
 
-	/// <summary>Taps Willie twice: he gives his first quest, then his task menu opens; then starts Carve Duck Calls.</summary>
-	static void StartCarving()
+	/// <summary>Taps Willie, who lives in the park: he gives his first quest and says why (skipped), then it shows; closes it.</summary>
+	static void TakeWilliesFirstQuest()
 	{
 		Assert.True(Player.Tap("(NPC) Willie"));
-		Player.Step(0.5f);
+		Player.Step(1f);
+		Assert.True(Player.Tap("SkipDialogButton"), Player.Screen());
+		Player.Step(1f);
+		Assert.True(Player.Tap("QuestMenu/MenuRoot/CloseButton"), Player.Screen());
+		Player.Step(1f);
+	}
+
+	/// <summary>Willie's first quest taken, his task menu opens; then starts Carve Duck Calls.</summary>
+	static void StartCarving()
+	{
+		TakeWilliesFirstQuest();
 		Assert.True(Player.Tap("(NPC) Willie"));
 		Player.Step(3f);
 		Assert.True(Player.Tap("Carve Duck Calls/uiUnLocked/StartButton"), Player.Screen());
@@ -47,9 +57,8 @@ public class CharacterTests : IDisposable
 	[Fact]
 	public void ATaskStartedFromTheTaskMenuRunsAndIsCollectedForItsRewards()
 	{
-		MainControlScript main = WithBuilding("000 Duck Call Factory", "Duck Call Factory");
-		Player.Tap("(NPC) Willie");
-		Player.Step(0.5f);
+		MainControlScript main = GameRun.Launch();
+		TakeWilliesFirstQuest();
 		Player.Tap("(NPC) Willie");
 		Player.Step(3f);
 		Assert.True(GameRun.Shows("Carve Duck Calls/Level Unlocked: LVL / 1"), Player.Screen());
@@ -73,8 +82,8 @@ public class CharacterTests : IDisposable
 		Player.Step(2f);
 
 		// The task's 10 XP and 25 bucks, and Willie's first quest, done by it: 15 XP, 50 bucks and 2 feathers.
-		Assert.Equal(45, main.PlayerXP);
-		Assert.Equal(325, main.PlayerSoftCurrency);
+		Assert.Equal(25, main.PlayerXP);
+		Assert.Equal(575, main.PlayerSoftCurrency);
 		Assert.Empty(main.taskDatas);
 		Assert.DoesNotContain(CarveDuckCalls, Client.GetString("tasks"));
 		Assert.InRange(Inventory.GetItemQuantity(DuckFeather) - feathers, 2, 4);
@@ -84,13 +93,13 @@ public class CharacterTests : IDisposable
 	[Fact]
 	public void ASpeedUpFinishesATaskForHardCurrencyAndIsRefusedWithoutEnough()
 	{
-		MainControlScript main = WithBuilding("000 Duck Call Factory", "Duck Call Factory");
+		MainControlScript main = GameRun.Launch();
 		StartCarving();
 		Player.Tap("(NPC) Willie");
 		Player.Tap("TaskInProgressMenu/MenuRoot/ButtonSpeedUp");
 		Player.Step(0.5f);
 
-		main.AdjustHardCurrency(-8);
+		main.AdjustHardCurrency(-9);
 		Player.Tap("BuySpeedUp");
 		Player.Step(1f);
 		Assert.True(GameRun.Shows("CategoryText: Currency"), Player.Screen());
@@ -113,9 +122,8 @@ public class CharacterTests : IDisposable
 	[Fact]
 	public void AQuestIsAcceptedWorkedByItsOwnTaskAndByAnItemAndPaysItsRewards()
 	{
-		MainControlScript main = WithBuilding("000 Duck Call Factory", "Duck Call Factory");
-		Player.Tap("(NPC) Willie");
-		Player.Step(0.5f);
+		MainControlScript main = GameRun.Launch();
+		TakeWilliesFirstQuest();
 		Assert.Equal(QuestState.accepted, QuestOf(WilliesCarving).state);
 
 		Assert.True(Player.Tap("Quest Button"));
@@ -132,8 +140,11 @@ public class CharacterTests : IDisposable
 
 		Assert.Equal(QuestState.completed, QuestOf(WilliesCarving).state);
 		Assert.True(GameRun.Shows("QuestCompletedMenu/MenuRoot/QuestName: Willie's Carving"), Player.Screen());
-		Assert.Equal(45, main.PlayerXP);
+		Assert.Equal(25, main.PlayerXP);
 		Player.Tap("QuestCompletedMenu/MenuRoot/CloseButton");
+		Player.Step(1f);
+		// Willie says the quest is done.
+		Assert.True(Player.Tap("SkipDialogButton"), Player.Screen());
 		Player.Step(1f);
 
 		int feathers = Inventory.GetItemQuantity(DuckFeather);
@@ -148,7 +159,7 @@ public class CharacterTests : IDisposable
 
 		Assert.Equal(feathers - 2, Inventory.GetItemQuantity(DuckFeather));
 		Assert.Equal(QuestState.completed, QuestOf(FeathersForWillie).state);
-		Assert.Equal(10, main.PlayerHardCurrency);
+		Assert.Equal(11, main.PlayerHardCurrency);
 		Player.Step(1.5f);
 		GameRun.Launch(keepSave: true, seconds: 16f);
 		Assert.Equal(QuestState.completed, QuestOf(FeathersForWillie).state);
@@ -158,10 +169,9 @@ public class CharacterTests : IDisposable
 	[Fact]
 	public void AnObjectiveIsCountedOnlyByItsOwnTask()
 	{
-		MainControlScript main = WithBuilding("000 Duck Call Factory", "Duck Call Factory");
-		Player.Tap("(NPC) Willie");
-		Player.Step(0.5f);
-		main.AdjustXP(40);
+		MainControlScript main = GameRun.Launch();
+		TakeWilliesFirstQuest();
+		main.AdjustXP(50);
 		Player.Step(3f);
 		Player.Tap("LevelUpMenuScript/MenuRoot/CloseButton");
 		Player.Step(1f);
@@ -213,7 +223,7 @@ public class CharacterTests : IDisposable
 	[Fact]
 	public void AnItemsDropPlacesAreListedGoToFindsTheCharacterAndBuyingGoesThroughTheConfirmDialog()
 	{
-		MainControlScript main = WithBuilding("000 Duck Call Factory", "Duck Call Factory");
+		MainControlScript main = GameRun.Launch();
 		QuestOf(WilliesCarving).state = QuestState.completed;
 		Player.Tap("(NPC) Willie");
 		Player.Step(0.5f);
@@ -229,7 +239,7 @@ public class CharacterTests : IDisposable
 		Player.Step(4f);
 		Assert.False(ItemLocateMenu.Ref.isOpen);
 		Assert.True(GameRun.Shows("TasksMenuScript/MenuRoot/CharacterName: Willie"), Player.Screen());
-		Player.Tap("TasksMenuScript/MenuRoot/CloseButton");
+		Player.Tap("TasksMenuScript/MenuRoot/Anchor Right/CloseButton");
 		Player.Step(2f);
 
 		Player.Tap("Quest Button");
@@ -242,7 +252,7 @@ public class CharacterTests : IDisposable
 		Assert.True(Player.Tap("Buy"));
 		Player.Step(1f);
 		Assert.Equal(2, Inventory.GetItemQuantity(DuckFeather));
-		Assert.Equal(7, main.PlayerHardCurrency);
+		Assert.Equal(8, main.PlayerHardCurrency);
 		Assert.Empty(Player.Exceptions);
 	}
 }

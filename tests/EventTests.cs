@@ -25,21 +25,17 @@ public class EventTests : IDisposable
 
 	static string Key(string name) { return "MainEventData_" + Festival + "_" + name; }
 
-	/// <summary>A new game with the Duck Call Factory built (Willie works), brought to level 2; the level-up menu closed.</summary>
+	/// <summary>A new game where Willie has given his first quest (its words skipped, the quest closed), brought to level 2; the level-up menu closed.</summary>
 	static MainControlScript AtLevelTwo()
 	{
 		MainControlScript main = GameRun.Launch();
-		Player.Tap("Store Button");
-		Player.Tap("000 Duck Call Factory");
-		Player.Step(0.5f);
-		Player.Tap("btnEdit_Confirm");
-		Player.Step(1.5f);
-		Player.Tap("ParentOfAllPlaceableObjects/Duck Call Factory");
-		Player.Tap("ButtonCompleteNow");
-		Player.Step(2f);
 		Player.Tap("(NPC) Willie");
-		Player.Step(0.5f);
-		main.AdjustXP(40);
+		Player.Step(1f);
+		Player.Tap("SkipDialogButton");
+		Player.Step(1f);
+		Player.Tap("QuestMenu/MenuRoot/CloseButton");
+		Player.Step(1f);
+		main.AdjustXP(50);
 		Player.Step(3f);
 		Player.Tap("LevelUpMenuScript/MenuRoot/CloseButton");
 		Player.Step(1f);

@@ -41,13 +41,27 @@ public class HuntTests : IDisposable
 		Assert.True(GameRun.Shows("StartHunt/Text: Start Hunt"), Player.Screen());
 	}
 
-	/// <summary>Waits until a duck flies in the line of fire of the view as it is, and fires.</summary>
+	/// <summary>
+	/// Turns the view onto a duck as a finger does (drag Ground: 1.6 turns it about 11 degrees), waits until the duck
+	/// flies in the line of fire, and fires.
+	/// </summary>
 	static void ShootADuckAhead()
 	{
 		Transform view = HuntCamera.m.transform;
-		for (int i = 0; i < 600 && !UnityEngine.Object.FindObjectsOfType<AnimalAi>().Any(duck => duck.health > 0
-			&& Vector3.Angle(view.forward, duck.transform.position - view.position) < 4f); i++)
+		for (int i = 0; i < 1200; i++)
+		{
+			AnimalAi duck = UnityEngine.Object.FindObjectsOfType<AnimalAi>().FirstOrDefault(d => d.health > 0);
+			if (duck != null)
+			{
+				Vector3 to = duck.transform.position - view.position;
+				if (Vector3.Angle(view.forward, to) < 4f)
+					break;
+				float yaw = Mathf.DeltaAngle(view.eulerAngles.y, Mathf.Atan2(to.x, to.z) * Mathf.Rad2Deg);
+				if (Mathf.Abs(yaw) > 3f && i % 30 == 0)
+					Player.Drag("Ground", yaw * 1.6f / 11f, 0f);
+			}
 			Player.Frame();
+		}
 		Assert.True(Player.Tap("FireWeapon"));
 		Player.Step(0.5f);
 	}
@@ -111,10 +125,10 @@ public class HuntTests : IDisposable
 
 		Player.Step(10f);
 		int bucks = main.PlayerSoftCurrency;
-		Assert.True(Player.Tap("crate1"));
+		Assert.True(Player.Tap("prizeCrate1"));
 		Player.Step(3f);
 		Assert.InRange(main.PlayerSoftCurrency - bucks, 50, 100);
-		Assert.True(Player.Tap("crate3"));
+		Assert.True(Player.Tap("prizeCrate3"));
 		Player.Step(3f);
 		Assert.InRange(main.PlayerSoftCurrency - bucks, 50, 100);
 		Assert.Equal(9, main.PlayerHardCurrency);

@@ -5,6 +5,9 @@ using Xunit;
 /// <summary>The save store and the counts kept in it.</summary>
 public class SaveTests : System.IDisposable
 {
+	const string DuckFeather = "3cf7ad0c-36b1-5d85-9005-676cac2ca1dd";
+	const string CedarBlock = "8e4d0726-c76e-5825-a1ec-77bd3134ecf7";
+
 	public void Dispose() { Player.Reset(); }
 
 	[Fact]
@@ -26,14 +29,14 @@ public class SaveTests : System.IDisposable
 	{
 		GameRun.Launch();
 
-		Inventory.IncrementItemQuantity("Duck Feather", 3);
-		Inventory.IncrementItemQuantity("Duck Feather", -1);
-		Inventory.IncrementItemRedeemableQuantity("Duck Feather", 1);
+		Inventory.IncrementItemQuantity(DuckFeather, 3);
+		Inventory.IncrementItemQuantity(DuckFeather, -1);
+		Inventory.IncrementItemRedeemableQuantity(DuckFeather, 1);
 		MainControlScript.SaveNow();
 		GameRun.Launch(keepSave: true);
 
-		Assert.Equal(2, Inventory.GetItemQuantity("Duck Feather"));
-		Assert.Equal(1, Inventory.GetItemRedeemableQuantity("Duck Feather"));
-		Assert.Equal(0, Inventory.GetItemQuantity("Cedar Block"));
+		Assert.Equal(2, Inventory.GetItemQuantity(DuckFeather));
+		Assert.Equal(1, Inventory.GetItemRedeemableQuantity(DuckFeather));
+		Assert.Equal(0, Inventory.GetItemQuantity(CedarBlock));
 	}
 }

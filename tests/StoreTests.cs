@@ -80,7 +80,7 @@ public class StoreTests : IDisposable
 		Assert.True(Player.Tap("ParentOfAllPlaceableObjects/Duck Call Factory"));
 		Assert.True(GameRun.Shows("BuildingUpgradingMenuScript/MenuRoot/TitleText: Duck Call Factory"), Player.Screen());
 		Assert.True(GameRun.Shows("Timerbar/Time: 5"));
-		Assert.Null(Player.Find("(NPC) Willie"));
+		Assert.Null(Player.Find("(NPC) Jase"));
 
 		Assert.True(Player.Tap("ButtonCompleteNow"));
 		Player.Step(1f);
@@ -88,7 +88,7 @@ public class StoreTests : IDisposable
 		Assert.Equal(9, main.PlayerHardCurrency);
 		Assert.Equal(20, main.PlayerXP);
 		Assert.Equal(1, Inventory.GetItemQuantity(DuckCallFactory));
-		Assert.NotNull(Player.Find("(NPC) Willie"));
+		Assert.NotNull(Player.Find("(NPC) Jase"));
 		Assert.Empty(Player.Exceptions);
 	}
 

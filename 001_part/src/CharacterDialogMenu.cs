@@ -133,18 +133,21 @@ public class CharacterDialogMenu : MenuScript
 
 	void EndDialog()
 	{
-		CharacterDialogMenuData ended = currentDialog;
 		CloseButton();
-		if (ended.OnDialogFinished != null)
-			ended.OnDialogFinished();
 	}
 
+	/// <summary>
+	/// The conversation's end is reported once the menu has closed, so what follows it can open.
+	/// </summary>
 	protected override void CloseNow()
 	{
+		CharacterDialogMenuData ended = currentDialog;
 		base.CloseNow();
 		leftChar.Clear();
 		rightChar.Clear();
 		// The next conversation can start only once this one has closed.
 		currentDialog = null;
+		if (ended != null && ended.OnDialogFinished != null)
+			ended.OnDialogFinished();
 	}
 }

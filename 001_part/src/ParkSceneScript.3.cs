@@ -11,6 +11,10 @@ public partial class ParkSceneScript : MonoBehaviour
 	/// <summary>The roots of the park's UI (uiCommon, uiNormalMode, uiEditMode, TopBar, Popup ...).</summary>
 	public GameObject[] allUi;
 
+	/// <summary>The characters who live in the park from the start, with no building of their own, and where they come in.</summary>
+	public string[] residentCharacterIDs;
+	public Vector3 residentCharacterSpawnPoint;
+
 	/// <summary>The edit object was just bought (or taken out of storage) and is not placed yet.</summary>
 	bool editingNewPurchase;
 	/// <summary>CrossfadeMusic has faded the park music out.</summary>
@@ -18,8 +22,8 @@ public partial class ParkSceneScript : MonoBehaviour
 
 	/// <summary>
 	/// Finishes the park's set-up once the scene's objects are awake: the camera, the edit bar's two modes, the top bar's
-	/// values, the main menu scene and the data caches. Then the park counts as loaded and the loading screen
-	/// that Awake held up is hidden.
+	/// values, the main menu scene and the data caches. A frame later the park counts as loaded and the loading
+	/// screen that Awake held up is hidden.
 	/// </summary>
 	void Start()
 	{
@@ -39,10 +43,21 @@ public partial class ParkSceneScript : MonoBehaviour
 		// bought come back into it.
 		QuestManager.RefreshQuests(false);
 		EventManager.m.ParkSceneLoaded();
+		foreach (string id in residentCharacterIDs)
+		{
+			if (!ddCharacters.Exists(c => c.data.ID == id))
+				ddCharacter.SpawnCharacter(id, residentCharacterSpawnPoint, Quaternion.identity);
+		}
 		StartCoroutine(PrecacheMainMenu());
 		StartCoroutine(PrecacheToolData());
 		StartCoroutine(HackAutoCompleteQuests());
+		StartCoroutine(FinishLoading());
+	}
 
+	/// <summary>The park counts as loaded from its second frame, once what its objects destroyed as they woke is gone.</summary>
+	IEnumerator FinishLoading()
+	{
+		yield return null;
 		loadedPark = true;
 		LoadingScreenScript.HideLoadingScreen();
 	}

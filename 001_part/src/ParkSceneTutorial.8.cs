@@ -14,6 +14,8 @@ public partial class ParkSceneTutorial : MonoBehaviour {
 			yield return 0;
 			
 			tut.SetActive(true);
+			while(!tut.tutorialActive)
+				yield return 0;
 			
 			while(tut.tutorialActive)
 			{
@@ -321,6 +323,8 @@ public partial class ParkSceneTutorial : MonoBehaviour {
 
 
 			tut.SetActive(true);
+			while(!tut.tutorialActive)
+				yield return 0;
 			
 			while(tut.tutorialActive)
 			{
@@ -432,6 +436,8 @@ public partial class ParkSceneTutorial : MonoBehaviour {
 			yield return 0;
 			
 			tut.SetActive(true);
+			while(!tut.tutorialActive)
+				yield return 0;
 			
 			while(tut.tutorialActive)
 			{

@@ -110,6 +110,19 @@ public static class QuestManager
 		// Objectives already met by the park as it is count at once.
 		RefreshQuests(false);
 		MainControlScript.Save();
+
+		// The quest giver speaks ("Accept Dialog"), then the quest's objectives are shown.
+		ViewableItem dialog = GenericEditor.GetItem(quest.data["Accept Dialog"]);
+		if (dialog != null)
+			CharacterDialogMenu.QueueDialog(dialog, () => ShowQuest(quest));
+		else
+			ShowQuest(quest);
+	}
+
+	static void ShowQuest(Quest quest)
+	{
+		if (quest.state == QuestState.accepted && QuestMenu.Ref != null)
+			QuestMenu.Ref.ViewQuest(quest);
 	}
 
 	/// <summary>
@@ -136,6 +149,10 @@ public static class QuestManager
 
 		if (rewards.Count > 0 && quest.ddChar != null)
 			SplashDooberScript.QueueSplashDoobers(rewards, quest.ddChar.gameObject);
+
+		ViewableItem dialog = GenericEditor.GetItem(quest.data["Complete Dialog"]);
+		if (dialog != null)
+			CharacterDialogMenu.QueueDialog(dialog);
 
 		if (OnCompletedCallback != null)
 			OnCompletedCallback(quest);

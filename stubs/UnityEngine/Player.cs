@@ -131,14 +131,15 @@ namespace UnityEngine
 		public static void Key(string name) { Key((KeyCode)Enum.Parse(typeof(KeyCode), name, true)); }
 
 		/// <summary>
-		/// The text the screen shows: each active label's text (and slider's value) with its object's path; then each active
+		/// The text the screen shows (what a faded-out panel holds is not seen): each active label's text (and slider's value) with its object's path; then each active
 		/// object that answers a tap (OnPress or OnClick) and has an enabled collider or a UI widget ("#2" after
 		/// the path of the second of several named alike).
 		/// </summary>
 		public static string Screen()
 		{
 			var sb = new StringBuilder();
-			List<GameObject> shown = Engine.SceneObjects().Where(g => g.activeInHierarchy).ToList();
+			// A panel faded out (alpha 0) shows nothing of what it holds.
+			List<GameObject> shown = Engine.SceneObjects().Where(g => g.activeInHierarchy && !(g.GetComponentInParent<UIPanel>()?.alpha < 0.01f)).ToList();
 			foreach (GameObject go in shown)
 			{
 				foreach (Component c in go.components)

@@ -249,7 +249,7 @@ public class EditTests : IDisposable
 
 		main.AdjustSoftCurrency(-1);
 		Player.Tap("East Meadow");
-		Assert.True(GameRun.Shows("Desc: Not have enough Bucks! Would you like to get more?"), Player.Screen());
+		Assert.True(GameRun.Shows("Desc: Are you sure you want to buy this land expansion?"), Player.Screen());
 		Player.Tap("ConfirmPurchase");
 		Player.Step(1f);
 		Assert.True(GameRun.Shows("CategoryText: Currency"), Player.Screen());

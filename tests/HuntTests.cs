@@ -12,6 +12,7 @@ public class HuntTests : IDisposable
 	const string PumpShotgun = "e0a79652-c412-5dd1-9c0a-7cda2940caf0";
 	const string LightningCall = "522be7a9-007e-4313-b695-aa459380361b";
 	const string ActiveGunKey = "MiniGame_Duck Hunting_activeGunId";
+	const string BoomCall = "f8c38381-3e63-4ad9-adbe-882b718e8631";
 
 	public void Dispose() { Player.Reset(); }
 
@@ -194,6 +195,47 @@ public class HuntTests : IDisposable
 		Assert.Equal("pending", PlayerPrefs.GetString("achievement_first_hunt"));
 		Player.Pause(false);
 		Assert.Equal("pending", PlayerPrefs.GetString("achievement_first_hunt"));
+		Assert.Empty(Player.Exceptions);
+	}
+
+	[Fact]
+	public void TheFirstHuntRunsItsTutorialWhoseDuckCallIsGivenOnce()
+	{
+		WithDuckBlind();
+		foreach (int step in new[] { 1, 4, 5, 7, 8, 9, 10 })
+			Client.SetBool(Tutorial.keyPrefix + "Tutorial Duck Shoot " + step, false);
+		Play();
+		Assert.True(GameRun.Shows("Tutorial Duck Shoot 1/Text: Tap Start Hunt."), Player.Screen());
+		Assert.Null(Player.Find("SelectWeapon/Leaderboards"));
+		Player.Tap("StartHunt");
+		Player.Step(2f);
+		Assert.True(GameRun.Shows("Tutorial Duck Shoot 4/Text"), Player.Screen());
+		Player.Tap("FireWeapon");
+		Player.Step(2f);
+		Assert.True(GameRun.Shows("Tutorial Duck Shoot 7/Text"), Player.Screen());
+		Assert.Equal(1, Client.GetInt(BoomCall + "mini"));
+		Assert.Equal(1, Client.GetInt("tutorialBoostsGiven"));
+
+		Player.Step(75f);
+		Player.Key(KeyCode.Escape);
+		Player.Step(6f);
+		Assert.True(Player.Tap("prizeCrate1"), Player.Screen());
+		Player.Step(3f);
+		Player.Tap("Results Button");
+		Player.Step(0.5f);
+		Player.Tap("Results Button");
+		Player.Step(6f);
+		Assert.Equal("ParkScene", Application.loadedLevelName);
+
+		Player.Tap("ParentOfAllPlaceableObjects/Duck Blind");
+		Player.Tap("uiLocked/ButtonCompleteNow");
+		Player.Step(1f);
+		Player.Tap("uiUnlocked/Confirm");
+		Player.Step(8f);
+		Player.Tap("StartHunt");
+		Player.Step(4f);
+		Assert.Null(Player.Find("DuckShootTutorial(Clone)"));
+		Assert.Equal(1, Client.GetInt(BoomCall + "mini"));
 		Assert.Empty(Player.Exceptions);
 	}
 }

@@ -202,8 +202,11 @@ public class DuckShootTutorial : MonoBehaviour {
 		
 		tut.OnActivated = (Tutorial tutt)=>{
 			// A free Explosion boost is granted as the step activates, so the button the arrow
-			// points to can be used.
-			BoostMangerScript.m.AddBoost(DuckBoostFXType.Explosion);
+			// points to can be used; once only, however often the step comes back unused.
+			if(HuntController.m.tut_numBoostsGiven == 0){
+				BoostMangerScript.m.AddBoost(DuckBoostFXType.Explosion);
+				HuntController.m.tut_numBoostsGiven++;
+			}
 			btn.OnClickCallback += useBoost;
 			
 			Transform arrow = OBMELIA_Class_Extenders.FindRecursive(tut, "Arrow Pointing");

@@ -3278,7 +3278,7 @@ public class HuntController : MenuController
         StartCoroutine(CO_activateXray(xOn));
     }
 
-    int tut_numBoostsGiven
+    internal int tut_numBoostsGiven
     {
         get
         {

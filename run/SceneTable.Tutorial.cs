@@ -58,10 +58,6 @@ public static partial class SceneTable
 		last = initialEnd;
 		Step("Tutorial_QuestIcon1", "Someone has a quest for you. Tap them.");
 		last = initialEnd;
-		Step("Tutorial_SubmitItem1", "You have what a quest needs. Open your quests.");
-		Step("Tutorial_SubmitItem2", "Tap the quest that needs it.");
-		Step("Tutorial_SubmitItem3", "Hand the item in.");
-		last = initialEnd;
 		Step("Tutorial_MiniGame1", "Your Duck Blind is ready. Tap it.");
 		Step("Tutorial_MiniGame2", "Tap Play to go hunting.");
 		last = initialEnd;

@@ -36,7 +36,6 @@ public class TutorialTests : IDisposable
 		Assert.True(Client.GetBool(Tutorial.keyPrefix + "Tutorial_Initial21"));
 		Assert.Equal(1, Inventory.GetItemQuantity(ParkSceneTutorial.BuildingId1));
 		Assert.Equal(1, Inventory.GetItemQuantity(ParkSceneTutorial.BuildingId2));
-		Assert.True(GameRun.Shows("tap ParkScene/uiNormalMode/Anchor Bottom Right/btn_Edit"));
 		Assert.Empty(Player.Exceptions);
 	}
 

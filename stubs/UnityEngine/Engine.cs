@@ -209,6 +209,15 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>Runs input as the frame's input events run: a scene it loads loads at the end of the next frame.</summary>
+		internal static void AsInput(Action input)
+		{
+			bool outer = inFrame;
+			inFrame = true;
+			try { input(); }
+			finally { inFrame = outer; }
+		}
+
 		internal static void Frame(float dt)
 		{
 			inFrame = true;

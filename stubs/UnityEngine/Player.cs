@@ -75,9 +75,12 @@ namespace UnityEngine
 				Camera cam = Camera.main;
 				Input.Press(cam ? cam.WorldToScreenPoint(go.transform.position) : new Vector3(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f, 0f));
 			}
-			Engine.Send(go, "OnPress", true);
-			if (go) Engine.Send(go, "OnPress", false);
-			if (go) Engine.Send(go, "OnClick", null);
+			Engine.AsInput(() =>
+			{
+				Engine.Send(go, "OnPress", true);
+				if (go) Engine.Send(go, "OnPress", false);
+				if (go) Engine.Send(go, "OnClick", null);
+			});
 			Frame();
 			return true;
 		}

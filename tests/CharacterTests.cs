@@ -10,7 +10,6 @@ public class CharacterTests : IDisposable
 	const string Earl = "ec94a4e8-aaac-5ecd-957d-44d80251cecc";
 	const string CarveDuckCalls = "c3d06d4c-1a28-5e70-b577-222b8d408ec1";
 	const string DuckFeather = "3cf7ad0c-36b1-5d85-9005-676cac2ca1dd";
-	const string CedarBlock = "8e4d0726-c76e-5825-a1ec-77bd3134ecf7";
 	const string WilliesCarving = "ce4cf43e-9e4d-5e37-a081-f5e597568f74";
 	const string FeathersForWillie = "514d311a-5f0f-5542-8a12-fd100a2f8403";
 
@@ -205,15 +204,19 @@ public class CharacterTests : IDisposable
 		Assert.True(GameRun.Shows("1 Cedar Block/Amount: 0/1"));
 
 		Inventory.IncrementItemQuantity(DuckFeather, 2);
-		Inventory.IncrementItemQuantity(CedarBlock, 1);
 		Player.Tap("CharacterUnlockMenu/MenuRoot/CloseButton");
 		Player.Step(1f);
 		Player.Tap("(NPC) Earl");
 		Player.Step(0.5f);
-		Assert.True(Player.Tap("2 Duck Feather/SubmitButton"));
+		Assert.True(Player.Tap("1 Duck Feather/SubmitButton"), Player.Screen());
 		Assert.Equal(2, Client.GetInt(Earl + "_UnlockCount_" + DuckFeather));
 		Assert.Equal(0, Inventory.GetItemQuantity(Earl));
-		Assert.True(Player.Tap("1 Cedar Block/SubmitButton"));
+		// The block bought from its info menu can be handed in at once.
+		Player.Tap("2 Cedar Block/ItemInfoButton");
+		Player.Step(0.5f);
+		Player.Tap("Buy");
+		Player.Step(1f);
+		Assert.True(Player.Tap("2 Cedar Block/SubmitButton"), Player.Screen());
 
 		Assert.Equal(1, Inventory.GetItemQuantity(Earl));
 		Assert.Equal(0, Inventory.GetItemQuantity(DuckFeather));

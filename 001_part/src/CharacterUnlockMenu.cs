@@ -61,7 +61,12 @@ public class CharacterUnlockMenu : MenuScript
 			{
 				closeOnGetEscapeKeyUp = false;
 				ItemLocateMenu.Ref.OpenMenu(item, "Character_Unlock", Char.data["Display Name"],
-					() => { this.InvokeGPC(0, () => closeOnGetEscapeKeyUp = closeOnGetEscapeKeyUpDefault); },
+					() =>
+					{
+						this.InvokeGPC(0, () => closeOnGetEscapeKeyUp = closeOnGetEscapeKeyUpDefault);
+						// What was bought there can be handed in now.
+						foreach (Transform shown in itemsShown.Keys) RefreshRow(shown);
+					},
 					() => { CloseButton(); return null; });
 			};
 			RefreshRow(row);

@@ -19,14 +19,7 @@ public class CharacterTests : IDisposable
 	static MainControlScript WithBuilding(string item, string building)
 	{
 		MainControlScript main = GameRun.Launch();
-		Player.Tap("Store Button");
-		Player.Tap(item);
-		Player.Step(0.5f);
-		Player.Tap("btnEdit_Confirm");
-		Player.Step(1.5f);
-		Player.Tap("ParentOfAllPlaceableObjects/" + building);
-		Player.Tap("ButtonCompleteNow");
-		Player.Step(2f);
+		GameRun.Build(null, item, building);
 		return main;
 	}
 

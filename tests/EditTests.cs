@@ -13,18 +13,6 @@ public class EditTests : IDisposable
 
 	public void Dispose() { Player.Reset(); }
 
-	/// <summary>Buys an item of a store tab and places it where the store put it.</summary>
-	static GameObject Place(string tab, string item, string placed)
-	{
-		Player.Tap("Store Button");
-		if (tab != null) Player.Tap(tab);
-		Player.Tap(item);
-		Player.Step(0.5f);
-		Player.Tap("btnEdit_Confirm");
-		Player.Step(1.5f);
-		return Player.Find("ParentOfAllPlaceableObjects/" + placed);
-	}
-
 	/// <summary>In edit mode, a tap on a placed object selects it.</summary>
 	static void Select(string placed)
 	{
@@ -42,7 +30,7 @@ public class EditTests : IDisposable
 	public void AnObjectDraggedToAFreeSpotIsKeptThere()
 	{
 		GameRun.Launch();
-		GameObject bench = Place("ButtonDecorations", "000 Wooden Bench", "Wooden Bench");
+		GameObject bench = GameRun.Place("ButtonDecorations", "000 Wooden Bench", "Wooden Bench");
 		Assert.True(Player.Tap("btn_Edit"));
 
 		Assert.True(Player.Drag("ParentOfAllPlaceableObjects/Wooden Bench", 60f, 60f));
@@ -61,9 +49,9 @@ public class EditTests : IDisposable
 	public void AnObjectDraggedOntoAnotherIsRefusedAndGoesBack()
 	{
 		GameRun.Launch();
-		GameObject bench = Place("ButtonDecorations", "000 Wooden Bench", "Wooden Bench");
+		GameObject bench = GameRun.Place("ButtonDecorations", "000 Wooden Bench", "Wooden Bench");
 		Vector3 benchSpot = bench.transform.position;
-		GameObject factory = Place(null, "000 Duck Call Factory", "Duck Call Factory");
+		GameObject factory = GameRun.Place(null, "000 Duck Call Factory", "Duck Call Factory");
 		Player.Tap("btn_Edit");
 
 		Player.Drag("ParentOfAllPlaceableObjects/Wooden Bench", factory.transform.position.x, factory.transform.position.z);
@@ -81,7 +69,7 @@ public class EditTests : IDisposable
 	public void ASoldDecorationPaysItsSellPriceAndLeavesTheParkAndTheInventory()
 	{
 		MainControlScript main = GameRun.Launch();
-		Place("ButtonDecorations", "000 Wooden Bench", "Wooden Bench");
+		GameRun.Place("ButtonDecorations", "000 Wooden Bench", "Wooden Bench");
 		Assert.Equal(1, Inventory.GetItemQuantity(WoodenBench));
 		Player.Tap("btn_Edit");
 		Select("Wooden Bench");
@@ -102,8 +90,8 @@ public class EditTests : IDisposable
 	{
 		MainControlScript main = GameRun.Launch();
 		Inventory.IncrementItemRedeemableQuantity(WelcomeSign, 1);
-		Place("ButtonDecorations", "000 Welcome Sign", "Welcome Sign");
-		Place("ButtonBuildings", "000 Fishing Hole", "Fishing Hole");
+		GameRun.Place("ButtonDecorations", "000 Welcome Sign", "Welcome Sign");
+		GameRun.Place("ButtonBuildings", "000 Fishing Hole", "Fishing Hole");
 		Player.Step(121f);
 		Player.Tap("btn_Edit");
 
@@ -127,7 +115,7 @@ public class EditTests : IDisposable
 	public void AStoredObjectLeavesTheParkAndIsPlacedBackFromTheInventoryForFree()
 	{
 		MainControlScript main = GameRun.Launch();
-		Place("ButtonDecorations", "000 Wooden Bench", "Wooden Bench");
+		GameRun.Place("ButtonDecorations", "000 Wooden Bench", "Wooden Bench");
 		Player.Tap("btn_Edit");
 		Select("Wooden Bench");
 
@@ -157,7 +145,7 @@ public class EditTests : IDisposable
 	public void ABuildingUnderConstructionOrWithACharacterIsNotStored()
 	{
 		GameRun.Launch();
-		Place(null, "000 Duck Call Factory", "Duck Call Factory");
+		GameRun.Place(null, "000 Duck Call Factory", "Duck Call Factory");
 		Player.Tap("btn_Edit");
 		Select("Duck Call Factory");
 
@@ -260,7 +248,7 @@ public class EditTests : IDisposable
 	public void AHardCurrencyPriceAsksFirstOnlyWithTheSpendConfirmOption()
 	{
 		MainControlScript main = GameRun.Launch();
-		Place(null, "000 Duck Call Factory", "Duck Call Factory");
+		GameRun.Place(null, "000 Duck Call Factory", "Duck Call Factory");
 		Client.SetBool("Options_HardCurrencySpendConfirm", true);
 
 		Player.Tap("ParentOfAllPlaceableObjects/Duck Call Factory");

@@ -205,11 +205,7 @@ public class EventTests : IDisposable
 		MainControlScript main = GameRun.Launch();
 		Assert.Equal("ParkScene", Application.loadedLevelName);
 		Assert.False(InternetChecker.m.hasValidTime);
-		Player.Tap("Store Button");
-		Player.Tap("000 Duck Call Factory");
-		Player.Step(0.5f);
-		Player.Tap("btnEdit_Confirm");
-		Player.Step(1.5f);
+		GameRun.Place(null, "000 Duck Call Factory", "Duck Call Factory");
 		DateTime finish = main.concessionDatas.Single().constructionFinishTime.time;
 
 		RG_PopUp.IsNetworkAvailable = true;
@@ -221,11 +217,7 @@ public class EventTests : IDisposable
 		RGTimeServer.ClockOffset = TimeSpan.FromSeconds(10);
 		RG_PopUp.IsNetworkAvailable = false;
 		main = GameRun.Launch();
-		Player.Tap("Store Button");
-		Player.Tap("000 Duck Call Factory");
-		Player.Step(0.5f);
-		Player.Tap("btnEdit_Confirm");
-		Player.Step(1.5f);
+		GameRun.Place(null, "000 Duck Call Factory", "Duck Call Factory");
 		finish = main.concessionDatas.Single().constructionFinishTime.time;
 		RG_PopUp.IsNetworkAvailable = true;
 		InternetChecker.m.retry = true;

@@ -74,5 +74,26 @@ static class GameRun
 		}
 	}
 
+	/// <summary>Buys an item from the store (on its tab, when given) and confirms it where the store puts it; returns it.</summary>
+	public static GameObject Place(string tab, string item, string placed)
+	{
+		Player.Tap("Store Button");
+		if (tab != null) Player.Tap(tab);
+		Player.Tap(item);
+		Player.Step(0.5f);
+		Player.Tap("btnEdit_Confirm");
+		Player.Step(1.5f);
+		return Player.Find("ParentOfAllPlaceableObjects/" + placed);
+	}
+
+	/// <summary>Places a building and finishes its construction at once for hard currency.</summary>
+	public static void Build(string tab, string item, string building)
+	{
+		Place(tab, item, building);
+		Player.Tap("ParentOfAllPlaceableObjects/" + building);
+		Player.Tap("ButtonCompleteNow");
+		Player.Step(2f);
+	}
+
 	public static bool Shows(string pathAndText) { return Player.Screen().Contains(pathAndText); }
 }

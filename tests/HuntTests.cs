@@ -20,15 +20,7 @@ public class HuntTests : IDisposable
 	static MainControlScript WithDuckBlind()
 	{
 		MainControlScript main = GameRun.Launch();
-		Player.Tap("Store Button");
-		Player.Tap("ButtonBuildings");
-		Player.Tap("001 Duck Blind");
-		Player.Step(0.5f);
-		Player.Tap("btnEdit_Confirm");
-		Player.Step(1.5f);
-		Player.Tap("ParentOfAllPlaceableObjects/Duck Blind");
-		Player.Tap("ButtonCompleteNow");
-		Player.Step(2f);
+		GameRun.Build("ButtonBuildings", "001 Duck Blind", "Duck Blind");
 		return main;
 	}
 

@@ -13,11 +13,7 @@ public class PhoneTests : IDisposable
 	static MainControlScript Building()
 	{
 		MainControlScript main = GameRun.Launch();
-		Player.Tap("Store Button");
-		Player.Tap("000 Duck Call Factory");
-		Player.Step(0.5f);
-		Player.Tap("btnEdit_Confirm");
-		Player.Step(1.5f);
+		GameRun.Place(null, "000 Duck Call Factory", "Duck Call Factory");
 		return main;
 	}
 
@@ -99,12 +95,8 @@ public class PhoneTests : IDisposable
 	public void ACollectionsRewardsFlyToTheTopBarWhichShowsTheRightValues()
 	{
 		MainControlScript main = GameRun.Launch();
-		Player.Tap("Store Button");
-		Player.Tap("ButtonBuildings");
-		Player.Tap("000 Fishing Hole");
-		Player.Step(0.5f);
-		Player.Tap("btnEdit_Confirm");
-		Player.Step(421f);
+		GameRun.Place("ButtonBuildings", "000 Fishing Hole", "Fishing Hole");
+		Player.Step(419.5f);
 
 		Player.Tap("ParentOfAllPlaceableObjects/Fishing Hole");
 		Player.Step(0.5f);

@@ -142,9 +142,15 @@ public class EventTests : IDisposable
 		Assert.Equal(0, Acorns());
 		Assert.Equal(1, Inventory.GetItemQuantity(Maggie));
 		Assert.Contains(Maggie, Client.GetString("Event_CharactersPurchased"));
+		Assert.True(Player.Tap("(NPC) Maggie"));
+		Player.Step(2f);
+		Assert.True(GameRun.Shows("TasksMenuScript/MenuRoot/CharacterName: Maggie"), Player.Screen());
 
 		GameRun.Launch(keepSave: true);
 		Assert.Single(UnityEngine.Object.FindObjectsOfType<ddCharacter>(), c => c.name == "(NPC) Maggie");
+		Assert.True(Player.Tap("(NPC) Maggie"));
+		Player.Step(2f);
+		Assert.True(GameRun.Shows("TasksMenuScript/MenuRoot/CharacterName: Maggie"), Player.Screen());
 		Assert.Empty(Player.Exceptions);
 	}
 

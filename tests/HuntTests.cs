@@ -131,7 +131,8 @@ public class HuntTests : IDisposable
 	public void AnOwnedWeaponIsChosenAndFiredAndOneNotOwnedIsRefused()
 	{
 		WithDuckBlind();
-		Inventory.IncrementItemQuantity(PumpShotgun, 1);
+		// The festival quest "Acorn Hunt" rewards the Pump Shotgun.
+		Rewards.GiveRewards(GenericEditor.GetItem("d3c776d1-e222-5c1f-ac6b-662e6d8ef4e2"));
 		Play();
 
 		Assert.True(Player.Tap("Weapon Card(Clone)"));

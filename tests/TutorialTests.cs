@@ -79,7 +79,7 @@ public class TutorialTests : IDisposable
 		}
 		Player.Step(2f);
 		Assert.Equal(4, main.PlayerLevel);
-		Assert.Contains(main.quests, q => q.questID == "2e5248a4-4514-48f4-9ce4-d8dca9581e17" && q.state == QuestState.accepted);
+		Assert.Single(main.quests, q => q.questID == "2e5248a4-4514-48f4-9ce4-d8dca9581e17" && q.state == QuestState.accepted);
 		Assert.True(GameRun.Shows("Tutorial_LandExpansion0/Text"), Player.Screen());
 		Player.Step(1f);
 		Player.Key(KeyCode.Escape);
@@ -89,8 +89,10 @@ public class TutorialTests : IDisposable
 		Assert.True(Player.Tap("East Meadow"));
 		Player.Step(1f);
 		Assert.True(GameRun.Shows("Tutorial_LandExpansion2/Text"), Player.Screen());
+		int xp = main.PlayerXP;
 		Assert.True(Player.Tap("ConfirmPurchase"));
 		Player.Step(1f);
+		Assert.Equal(xp + 20, main.PlayerXP);
 
 		Assert.True(Client.HasKey("Expansion_23ea8581-86f8-5837-bbcc-4e4a1de8aedc_FinishTime"));
 		Assert.True(Client.GetBool(Tutorial.keyPrefix + "Tutorial_LandExpansion1"));

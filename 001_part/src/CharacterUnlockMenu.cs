@@ -108,12 +108,17 @@ public class CharacterUnlockMenu : MenuScript
 	}
 
 	/// <summary>
-	/// Gives the player the character and shows the unlocked notice.
+	/// Gives the player the character, with every unlock item counted as handed in, and shows the
+	/// unlocked notice.
 	/// </summary>
 	public static void UnlockCharacter(ViewableItem character)
 	{
 		if (Inventory.GetItemQuantity(character.ID) <= 0)
 			Inventory.IncrementItemQuantity(character.ID, 1);
+		List<SerializableSortedStrings> unlockData = UnlockItemHelper.GetUnlockData(character.ID);
+		if (unlockData != null)
+			foreach (SerializableSortedStrings entry in unlockData)
+				UnlockItemHelper.SetUsedTowardsUnlockCount(character.ID, entry["ID"], entry["Total"].Int());
 
 		Plugins.m.LogMetricGPC2("Character_Unlocked", character["Display Name"], null, null, null, null, null, null, null,
 			MainControlScript.Instance.PlayerXP.ToString(), MainControlScript.Instance.PlayerLevel.ToString(), null);

@@ -89,9 +89,6 @@ public static class QuestManager
 	{
 		if (quest.state == QuestState.accepted)
 			return;
-		if (!quests.Contains(quest))
-			quests.Add(quest);
-
 		quest.state = QuestState.accepted;
 		quest.timeAccepted = InternetChecker.dateTimeNow;
 		quest.timeCompleted = new DateTime();

@@ -112,7 +112,7 @@ public class NoInternetTests : IDisposable
 	public void WithoutTheTimeServerTheSplashAsksToConnectAndRetryGoesOn()
 	{
 		RG_PopUp.IsNetworkAvailable = false;
-		GameRun.Launch(seconds: 8f);
+		GameRun.Launch(seconds: 8f, newGame: true);
 
 		Assert.True(GameRun.Shows("ConnectToInternetWindow/Desc: Could not connect to server."), Player.Screen());
 		Assert.Null(MainControlScript.Instance);

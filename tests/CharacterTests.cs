@@ -213,6 +213,11 @@ public class CharacterTests : IDisposable
 
 		Assert.Equal(1, Inventory.GetItemQuantity(Earl));
 		Assert.Equal(0, Inventory.GetItemQuantity(DuckFeather));
+		Player.Step(1f);
+		Assert.True(Player.Tap("(NPC) Earl"));
+		Player.Step(2f);
+		Assert.True(GameRun.Shows("TasksMenuScript/MenuRoot/CharacterName: Earl"), Player.Screen());
+		Assert.True(GameRun.Shows("Table/Carve Duck Calls/Name: Carve Duck Calls"), Player.Screen());
 		Assert.Empty(Player.Exceptions);
 	}
 

@@ -151,6 +151,25 @@ public class EventTests : IDisposable
 		Assert.True(Player.Tap("(NPC) Maggie"));
 		Player.Step(2f);
 		Assert.True(GameRun.Shows("TasksMenuScript/MenuRoot/CharacterName: Maggie"), Player.Screen());
+		Assert.True(GameRun.Shows("Table/Gather Golden Acorns/CurrencyReward: 10"), Player.Screen());
+
+		// Her acorn task runs beside Willie's own: each has its own timer and is paid once, to its own tap.
+		Assert.True(Player.Tap("Gather Golden Acorns/uiUnLocked/StartButton"), Player.Screen());
+		Player.Step(2f);
+		Player.Tap("(NPC) Willie");
+		Player.Step(2f);
+		Assert.True(Player.Tap("Gather Golden Acorns/uiUnLocked/StartButton"), Player.Screen());
+		Player.Step(62f);
+		int collected = int.Parse(Client.GetString(Key("CurrencyCollected")));
+		Player.Tap("(NPC) Maggie");
+		Player.Step(2f);
+		Assert.Equal(10, Acorns());
+		Assert.Equal((collected + 10).ToString(), Client.GetString(Key("CurrencyCollected")));
+		Assert.Single(MainControlScript.Instance.taskDatas, t => t.charID != Maggie);
+		Player.Tap("(NPC) Willie");
+		Player.Step(2f);
+		Assert.Equal(20, Acorns());
+		Assert.Empty(MainControlScript.Instance.taskDatas);
 		Assert.Empty(Player.Exceptions);
 	}
 

@@ -150,7 +150,7 @@ public class AmbientSoundController2 : MonoBehaviour
                 tempAS[i].Stop();
             }
 			
-			Destroy(m.parentObj);
+			Destroy(parentObj);
         }
         Destroy(this.gameObject);
     }

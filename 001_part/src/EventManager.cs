@@ -206,10 +206,13 @@ public class EventManager : MonoBehaviour
 			}
 
 			Transform currencyUi = eventData.topBarUI;
-			UIGrid grid = currencyUi.GetComponentInParent<UIGrid>();
-			currencyUi.SetActive(false);
-			Destroy(currencyUi.gameObject);
-			grid.repositionNow = true;
+			if (currencyUi)
+			{
+				UIGrid grid = currencyUi.GetComponentInParent<UIGrid>();
+				currencyUi.SetActive(false);
+				Destroy(currencyUi.gameObject);
+				grid.repositionNow = true;
+			}
 
 			SharedEventsActiveDisplay.Ref.RemoveDisplay(eventData.iconAndCountDownUI);
 

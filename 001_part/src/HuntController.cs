@@ -1133,9 +1133,9 @@ public class HuntController : MenuController
                 return spawnPoints[startPos];
             }
 
-            // The backward walk checks only Length - 2 more points, so with the random start one
-            // point is never checked. With two or fewer points, only the random start is checked.
-            int iterations = (spawnPoints.Length - 2);
+            // The backward walk checks the remaining Length - 1 points, so together with the
+            // random start every point is checked once.
+            int iterations = (spawnPoints.Length - 1);
             while (iterations > 0)
             {
                 iterations--;
@@ -1163,7 +1163,7 @@ public class HuntController : MenuController
                 return spawnPoints[startPos];
             }
 
-            int iterations = (spawnPoints.Length - 2);
+            int iterations = (spawnPoints.Length - 1);
             while (iterations > 0)
             {
                 iterations--;
@@ -1843,11 +1843,14 @@ public class HuntController : MenuController
         float num_pos_x = 0.021f;
         // The bullet icons are right-aligned: with 13 icons and a clip of 5, the first 8 are
         // hidden and the reload button moves right by 8 × 0.021.
-        bulletIdxOffset = bullets.Length - currentWeapon.statClipSize;
-        Vector3 pos = btnReload.transform.localPosition;
-        pos.x = clipSize_left + (bulletIdxOffset * num_pos_x) + 0.015f;
-        btnReload.transform.localPosition = pos;
-        RefreshBulletsGUI(currentWeapon.statClipSize);
+        if (currentWeapon != null)
+        {
+            bulletIdxOffset = bullets.Length - currentWeapon.statClipSize;
+            Vector3 pos = btnReload.transform.localPosition;
+            pos.x = clipSize_left + (bulletIdxOffset * num_pos_x) + 0.015f;
+            btnReload.transform.localPosition = pos;
+            RefreshBulletsGUI(currentWeapon.statClipSize);
+        }
 
         float buttonScale = 0.22f;
     }
@@ -2095,8 +2098,8 @@ public class HuntController : MenuController
 
 		if (Input.GetJoystickNames().Length > 0) {
 
-			// This polls the gamepad buttons every frame while held, so Fire2 toggles the scope
-			// each frame the button is down.
+			// Fire and reload poll the gamepad buttons every frame while held; the scope toggles
+			// once per press.
 			if (Input.GetButton ("Fire1")){
 
 				if (m.miniGame)  {
@@ -2116,7 +2119,7 @@ public class HuntController : MenuController
 			
 
 			// Scope
-			if (Input.GetButton ("Fire2") || Input.GetButton ("Scope")) {
+			if (Input.GetButtonDown ("Fire2") || Input.GetButtonDown ("Scope")) {
 				
 				if (!scoped) {
 					

@@ -110,7 +110,10 @@ public class INPUT : MonoBehaviour {
 		
 		
 		if (c!=null)
-		{touchCamera = c.GetComponent<Camera>();}
+		{
+			touchCamera = c.GetComponent<Camera>();
+			Layer_Mask = (1 << LayerMask.NameToLayer("GUI")) + (1 << (LayerMask.NameToLayer("GUIPOPUP") & 31));
+		}
 
 		if (touchCamera==null)
 		{
@@ -145,6 +148,8 @@ public class INPUT : MonoBehaviour {
 		{
 			Cursors.Clear();
 		}
+		
+		swipeCursor = null;
 		
 		if (doubleTapTracker.Count>0)
 		{

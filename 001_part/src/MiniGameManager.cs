@@ -184,6 +184,7 @@ public class MiniGameManager : MonoBehaviour
 		
 		// Needs currentMiniGameData and currentWeaponData set; after an auto-load
 		// StartMiniGame(null) the mini game data is null.
+		if(MiniGameManager.m.currentMiniGameData != null && MiniGameManager.m.currentWeaponData != null)
 		Plugins.m.LogMetricGPC2("Hunt_Complete",
 		                        MiniGameManager.m.currentMiniGameData["Display Name"].Replace(' ','_'),
 		                        MiniGameManager.m.currentWeaponData["Display Name"],

@@ -686,9 +686,9 @@ public partial class ParkSceneScript : MonoBehaviour
 				foreach(ConcessionData data in mainControl.concessionDatas) {
 					if(data.sceneObject) {
 						ConcessionScript scr = data.sceneObject.GetComponent<ConcessionScript>();
-						// Unlike the Normal and Edit branches, this branch does not check
+						// As in the Normal and Edit branches, this branch checks
 						// indicatorRoot for null before using it.
-						if(scr) {
+						if(scr != null && scr.indicatorRoot != null) {
 							scr.indicatorRoot.SetActive(false);
 						}
 					}

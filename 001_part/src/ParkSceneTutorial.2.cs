@@ -381,6 +381,8 @@ public partial class ParkSceneTutorial : MonoBehaviour
             // When step 12 ran, the player opens the locate menu themselves, so this only waits
             // for it.
             yield return StartCoroutine(MenuScript.WaitForMenuOpenCallback(ItemLocateMenu.Ref));
+            while (ItemLocateMenu.Ref.uiItems == null || ItemLocateMenu.Ref.uiItems.Count == 0) // Wait for items to load
+                yield return 0;
         }
         else
         {

@@ -412,7 +412,7 @@ public partial class ParkSceneTutorial : MonoBehaviour
 		
 			// The hard currency granted equals the current speed-up price, so the player can
 			// finish the task for free, and the same amount is logged as a sink.
-			int amnt = TimerSpeedUpMenu.CalculateDynamicSpeedUpPrice(task.finishTime, MainControlScript.CurrencyTypes.HardCurrency);
+			int amnt = task != null ? TimerSpeedUpMenu.CalculateDynamicSpeedUpPrice(task.finishTime, MainControlScript.CurrencyTypes.HardCurrency) : 0;
 			
 			// The flag is set before the grant, so the currency is given at most once even if this
 			// step runs again.

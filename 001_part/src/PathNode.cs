@@ -38,10 +38,20 @@ public class PathNode : MonoBehaviour
             return;
         }
         // The tile being removed is excluded, so neighbours reshape as if it were gone.
+        destroying = true;
         CheckAllOtherNodes();
     }
 
     private bool debugPathing = false;
+    private bool destroying = false;
+
+    private static bool IsBeingDestroyed(Decoration d)
+    {
+        if (d.sceneObject == null)
+            return false;
+        PathNode node = d.sceneObject.GetComponent<PathNode>();
+        return node != null && node.destroying;
+    }
 
     private void UpdateModel(bool updateOthers)
     {
@@ -229,7 +239,7 @@ public class PathNode : MonoBehaviour
     {
         foreach (Decoration d in decs)
         {
-            if (d.toolData.type == DecorationInfo.DecorationType.Path)
+            if (d.toolData.type == DecorationInfo.DecorationType.Path && !IsBeingDestroyed(d))
             {
                 // On a match the list is reduced to that single path decoration, so callers see
                 // which decoration matched.

@@ -818,9 +818,9 @@ public class PathNodesManager : MonoBehaviour {
 	Vector2 totalDrag;
 	void OnDragArrowBtn ( UnityEngine.GameObject go, Vector2 delta ) {
 		totalDrag += delta;
-		// totalDrag is compared with the current mouse position, and crossing 30% of the screen
-		// width turns the arrow press into drag placement.
-		if ( arrowBtnDown && Vector2.Distance ( totalDrag, Input.mousePosition ) > Screen.width * 0.3f ) {
+		// Once the total drag since the press exceeds 30% of the screen width, the arrow press
+		// turns into drag placement.
+		if ( arrowBtnDown && totalDrag.magnitude > Screen.width * 0.3f ) {
 			if ( debug )
 				Debug.Log ( Time.realtimeSinceStartup + "\t" + string.Format ( "[{0}] mouse has moved too far, entering State {1}", "PathNodesManager.Update_idle", State.continuousPlacement ) );
 			arrowBtnDown = false;
@@ -1038,7 +1038,6 @@ public class PathNodesManager : MonoBehaviour {
 		case RuntimePlatform.IPhonePlayer:
 		case RuntimePlatform.Android:
 		case RuntimePlatform.NaCl:
-		case RuntimePlatform.LinuxPlayer:
 		case RuntimePlatform.MetroPlayerX86:
 		case RuntimePlatform.MetroPlayerX64:
 		case RuntimePlatform.MetroPlayerARM:
@@ -1060,6 +1059,7 @@ public class PathNodesManager : MonoBehaviour {
 		case RuntimePlatform.SamsungTVPlayer:
 			mouseOrTouchButtonDown = Input.GetMouseButton ( 0 );
 			break;
+		case RuntimePlatform.LinuxPlayer:
 		default:
 			mouseOrTouchButtonDown = Input.GetMouseButton ( 0 ) || Input.touchCount == 1;
 			break;

@@ -1164,9 +1164,10 @@ public class Plugins : MonoBehaviour
     void PermissionsCallback(string error, List<string> grantedPermissions)
     {
         Debug.Log("PermissionsCallback");
-        if (error == string.Empty)
+        if (!string.IsNullOrEmpty(error))
         {
             Debug.Log("PermissionsCallback Error: " + error);
+            gettingFacebookPermission = false;
             return;
         }
         gettingFacebookPermission = false;

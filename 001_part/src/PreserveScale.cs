@@ -34,11 +34,11 @@ public class PreserveScale : MonoBehaviour
 
             if (cachedTransform.parent)
             {
-                // Squared magnitude of the parent scale is the reference, not its components; a
-                // uniform doubling gives a ratio of 4, not 2.
+                // Squared magnitude of the parent scale is the reference, not its components; the
+                // square root of the ratio below turns it back into a scale factor.
                 parentSavedScale = cachedTransform.parent.localScale.sqrMagnitude;
             }
-            else if (parentSavedScale != 0f)
+            else
             {
                 parentSavedScale = 1f;
             }
@@ -54,7 +54,7 @@ public class PreserveScale : MonoBehaviour
             }
 
             // Divides by zero if the parent's saved scale was zero.
-            currentModifier = currentParentScale / (float)this.parentSavedScale;
+            currentModifier = Mathf.Sqrt(currentParentScale / (float)this.parentSavedScale);
 
             cachedTransform.localScale = savedScale / currentModifier;
 

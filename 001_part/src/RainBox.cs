@@ -18,13 +18,11 @@ public class RainBox : MonoBehaviour
 		cachedTransform = transform;
 		
 		/// Make sure the bounds are set correctly by scaling them up
+		mf.sharedMesh.RecalculateBounds();
 		Bounds b = mf.sharedMesh.bounds;
 		// Doubled bounds keep the box counted as visible while it falls, so the visibility
 		// callbacks toggle Update correctly.
-		b.max = b.max * 2;
-		b.min = b.min * 2;
 		b.size = b.size * 2;
-		b.extents = b.extents * 2;
 		mf.sharedMesh.bounds = b;
 		
 		// Starts off; it only falls while a camera sees it.

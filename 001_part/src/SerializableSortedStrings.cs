@@ -373,7 +373,9 @@ public class SerializableSortedStrings
                 sb.Append(pair.ToNetString() + "~");
             }
         }
-        return sb.ToString().TrimEnd('~');
+        if (sb.Length > 0)
+            sb.Length--;
+        return sb.ToString();
     }
     public override string ToString()
     {

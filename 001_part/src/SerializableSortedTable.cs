@@ -79,7 +79,11 @@ public class SerializableSortedTable
 
     public bool Remove(string key)
     {
-        // Throws if nothing was ever added, since Items is still null.
+        // Nothing to remove if nothing was ever added, since Items is still null.
+        if (Items == null)
+        {
+            return false;
+        }
         int index = Items.BinarySearch(new SerializableEntry(key, null));
         if (index >= 0)
         {

@@ -117,9 +117,6 @@ public class Sound : MonoBehaviour {
 		}
 
 
-		// The object is put back under the container even when it was parented to parent, so it no
-		// longer follows that object.
-		go.transform.parent = soundContainer.transform;
 		// The extra 0.1 s keeps the tail of the clip from being cut off.
 		if(looping == false) MonoBehaviour.Destroy(go, sound.length + 0.1f);
 	}

@@ -77,7 +77,7 @@ public class SpawnPrefab : MonoBehaviour {
 		for(int i=0; i<spawns.Length; ++i) {
 			var p = spawns[i];
 			if(p.destroyAlongWithParent) {
-				Destroy(p.gameObject, 0.05f);
+				if(p.gameObject != go) Destroy(p.gameObject, 0.05f);
 				Destroy(p.spawned); //delete spawn gameobjects here since they may not be children of our data container
 			}
 		}

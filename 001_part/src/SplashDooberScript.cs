@@ -702,6 +702,7 @@ public class SplashDooberScript : MonoBehaviour
 		if(state != State.exiting)
 		{
 			EnableGameInput(true);
+			disabledInput=false;
 			SetState(State.exiting);
 		}
 	}

@@ -130,8 +130,10 @@ public class SplashScreenScript : MonoBehaviour
             unsupportedWindow.SetActive(true);
             unsupportedMessageLabel.text = "Saved data is corrupt!";
 			unsupportedWindowButton.data = "Close Window";
+            drawOnGUI = false;
             while (unsupportedWindow.activeSelf)
                 yield return 0;
+            drawOnGUI = true;
         }
 
         showSplashScreens = true;

@@ -276,6 +276,7 @@ public class StoreItemScript : RGMonoBase {
 		{
 
 			CostIcon.SetActive(true);
+			CostText.SetActive(true);
 	
 			if ((bool)IapPriceLabel)
 			{

@@ -48,6 +48,19 @@ public class StoreTests : IDisposable
 	}
 
 	[Fact]
+	public void WithEveryCharactersBuildingPlacedTheStoreOpensOnATabThatHasItems()
+	{
+		GameRun.Launch();
+		GameRun.Place(null, "000 Duck Call Factory", "Duck Call Factory");
+		GameRun.Place(null, "000 Bait Shop", "Bait Shop");
+
+		Assert.True(Player.Tap("Store Button"));
+		Player.Step(0.5f);
+		Assert.True(GameRun.Shows("CategoryText: Buildings"), Player.Screen());
+		Assert.False(GameRun.Shows("No Items Available"));
+	}
+
+	[Fact]
 	public void TooLittleCurrencyShowsTheNoticeAndTheCurrencyTabAndALockedItemIsNotBought()
 	{
 		MainControlScript main = GameRun.Launch();

@@ -962,7 +962,7 @@ public class StoreMenuScript : MenuScript
         foreach(var entry in (StoreCategories[])System.Enum.GetValues(typeof(StoreCategories)))
         {
             var itemsForCategory = GetCategoreyItemsToDisplay(entry);
-            if(itemsForCategory!=null && itemsForCategory.Count == 0)
+            if(itemsForCategory!=null && itemsForCategory.Count > 0)
             {
                 cat = entry;
                 break;
@@ -1201,6 +1201,8 @@ public class StoreMenuScript : MenuScript
         }
 
         listToReturn.Sort((x, y) => {
+            if(indexValues[x] == indexValues[y])
+                return 0;
             if(x.ID == "a32107b5-e194-4f5a-8935-1ada7e3a4647")
                 return -1;
             if(y.ID == "a32107b5-e194-4f5a-8935-1ada7e3a4647")

@@ -128,6 +128,7 @@ public class TaskInProgressMenu : MenuScript
         // The XP row is hidden when the value is empty or not above zero.
         if (!string.IsNullOrEmpty(currentTask.data["XP Reward"]) && currentTask.data["XP Reward"].Int() > 0)
         {
+            rewardTransform.SetActive(true);
             rewardTransform.FindRecursive("Amount").SetText(currentTask.data["XP Reward"]);
         }
         else

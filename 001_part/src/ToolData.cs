@@ -269,6 +269,10 @@ public class GenericEditor : MonoBehaviour {
 					// Resource names carry no extension; a missing asset makes filesInResources
 					// null.
 					TextAsset filesInResources = Resources.Load( file ) as TextAsset;
+					if( filesInResources == null ) {
+						Destroy( obj );
+						return false;
+					}
 					Debug.Log("[GenericEditor.LoadGameData] loaded file from resources " + filesInResources.name );
 					easyObj.GameDataLoaded( filesInResources.bytes );
 				}
@@ -469,13 +473,14 @@ public class GenericEditor : MonoBehaviour {
 		// One or two parts return the whole group and are cached under the full filter string.
 		if( itemTypeSplit.Length <= 2 ) {
 			if (!allGroups.TryGetValue(categoryName, out group)) {
+				group = new List<ViewableItem>();
 				foreach( ViewableDictionary smallGroup in fullGroup.ItemDictByID.Values ) {
 					if( group == null ) {
 						group = new List<ViewableItem>();
 					}
 					group.Add( ( GetItem( smallGroup.UniqueID ) ) );
 				}
-				// A group with no items caches null, and copying that null list then throws.
+				// A group with no items caches an empty list.
 				allGroups.Add(categoryName, group);
 			}
 			return new List<ViewableItem>( group );

@@ -17,7 +17,7 @@ public class TouchScroll : MonoBehaviour
 	public Camera rayCastCam;
     
 	private int layerMask;
-	private int cursorIndex;
+	private int cursorIndex = -1;
     
 
 	public Cursor cursor {

@@ -30,10 +30,11 @@ public class TrophyCamera : MonoBehaviour {
 	void Start (){
 		// The sky dome rotation is captured once and restored every LateUpdate, so it never turns
 		// with the camera rig.
-		skyDomeStartRot = skyDomeObj.rotation;
+		if(skyDomeObj != null)
+			skyDomeStartRot = skyDomeObj.rotation;
         
 		campCam = FindObjectOfType(typeof(CampCamera)) as CampCamera;
-		sceneCamStartPos = campCam.transform.localPosition;
+		sceneCamStartPos = campCam.transform.position;
 	}
 	
 	void LateUpdate (){

@@ -248,6 +248,7 @@ public class Tutorial : MonoBehaviour
     }
     else if (wasActive && !allChildrenActive)
     {
+      tutorialActive = wasActive;
       OnDeactivation();
     }
 

@@ -43,6 +43,7 @@ public class UIGridCenterReposition : MonoBehaviour
  Vector3 normalPosition;
  float normalCellWidth;
  float normalCellHeight;
+ Dictionary<Transform,Vector3> normalScales = new Dictionary<Transform,Vector3>();
  bool setup;
  
  void Awake ()
@@ -91,9 +92,15 @@ public class UIGridCenterReposition : MonoBehaviour
    grid.cellWidth = normalCellWidth*data.size;
    foreach(Transform trans in list) 
    {
-    // Child scales multiply on each reposition of the same items, unlike the cell sizes, which are
+    // Child scales are rebuilt from each item's first seen scale, like the cell sizes, which are
     // rebuilt from the saved values.
-    trans.localScale*=data.size;
+    Vector3 normalScale;
+    if(!normalScales.TryGetValue(trans, out normalScale))
+    {
+     normalScale = trans.localScale;
+     normalScales[trans] = normalScale;
+    }
+    trans.localScale = normalScale*data.size;
    }
   }
  }

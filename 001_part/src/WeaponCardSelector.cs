@@ -199,7 +199,8 @@ public class WeaponCardSelector : MonoBehaviour {
 					
 					string spread = data["Spray Cone"];
 					// Keeps only the first character, e.g. "3.5" becomes "3".
-					spread = spread.Substring(0,1); //only get first number
+					if (!string.IsNullOrEmpty(spread))
+						spread = spread.Substring(0,1); //only get first number
 					
 					string scoreIncrease = data["Score Percent Increase"];
 					string itemIncrease = data["Item Drop Percent Increase"];

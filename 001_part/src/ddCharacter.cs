@@ -150,11 +150,16 @@ public partial class ddCharacter : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Only three of the events subscribed in Setup are removed here; the menu callback is removed
-	/// in Destroy().
+	/// All events subscribed in Setup except the menu callback are removed here; the menu callback
+	/// is removed in Destroy().
 	/// </summary>
 	void OnDestroy()
 	{
+		if( MainControlScript.parkSceneController != null )
+		{
+			MainControlScript.parkSceneController.OnTaskFinished -= OnTaskFinished;
+			MainControlScript.parkSceneController.OnEditConfirmed -= OnEditConfirmed;
+		}
 		Inventory.OnItemQuantityChanged -= OnItemQuantityChanged;
 		MainControlScript.OnPlayerLevelUp -= OnPlayerLevelUp;
 		QuestManager.OnCompletedCallback -= OnQuestCompleted;

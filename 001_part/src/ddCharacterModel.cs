@@ -112,7 +112,7 @@ public class ddCharacterModel : MonoBehaviour
 		shadow = transform.FindChild("character_shadow");
 		
 		modelDisplay.ParentTo(transform, true);
-		modelDisplay.transform.localScale = model.localScale;
+		modelDisplay.transform.localScale = model ? model.localScale : Vector3.one;
 				
 		// The prop creator gets this model only after the display is parented, so it sees the
 		// final hierarchy.
@@ -129,7 +129,7 @@ public class ddCharacterModel : MonoBehaviour
 			if (go)
 			{
 				MaterialSwapper swapper = go.GetComponent<MaterialSwapper>();
-				if (swapper)
+				if (swapper && model)
 				{
 					swapper.SetSkin(model.gameObject);
 				}

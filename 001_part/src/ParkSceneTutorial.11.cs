@@ -6,7 +6,8 @@ using UnityEngine;
 
 /// <summary>
 /// The tutorial steps Start runs whose bodies the other pieces hold under another name or as a
-/// routine class, and the missing halves of the routine classes gx and hr.
+/// routine class, and the missing halves of the routine classes KitchenTutorialRoutine and
+/// SubmitItem3TutorialRoutine.
 /// </summary>
 public partial class ParkSceneTutorial : MonoBehaviour
 {
@@ -16,7 +17,7 @@ public partial class ParkSceneTutorial : MonoBehaviour
 	IEnumerator Tutorial_Initial15() { return TutorialInitialCharacterNPC2(); }
 	IEnumerator Tutorial_Paths3() { return TutorialPaths(); }
 	IEnumerator Tutorial_LandExpansion1() { return TutorialLandExpansion1(); }
-	IEnumerator Tutorial_Kitchen1() { return new gx(0) { daa = this }; }
+	IEnumerator Tutorial_Kitchen1() { return new KitchenTutorialRoutine(0) { t = this }; }
 	IEnumerator Tutorial_Kitchen3() { return new KitchenCraftingTutorialRoutine { state = 0, t = this }; }
 	IEnumerator Tutorial_MiniGame1() { return new MiniGameTutorialRoutine { state = 0, t = this }; }
 	IEnumerator Tutorial_DepotRewards1() { return new DepotRewardsTutorialRoutine { state = 0, t = this }; }
@@ -26,31 +27,31 @@ public partial class ParkSceneTutorial : MonoBehaviour
 	/// <summary>
 	/// Tutorial_Kitchen1: waits for a finished kitchen and its trigger quest, then points at the kitchen.
 	/// </summary>
-	private sealed partial class gx
+	private sealed partial class KitchenTutorialRoutine
 	{
-		internal Tutorial czq;
-		internal ConcessionData czr;
-		internal Action<ConcessionData> czs;
-		internal List<ConcessionData>.Enumerator czt;
-		internal ConcessionData czu;
-		internal Quest czv;
-		internal Action<Quest> czw;
-		internal bool czx;
-		internal int czy;
-		internal object czz;
-		internal ParkSceneTutorial daa;
-		private static Func<Quest, bool> dab;
+		internal Tutorial tState;
+		internal ConcessionData building;
+		internal Action<ConcessionData> onFinish;
+		internal List<ConcessionData>.Enumerator enumerator1;
+		internal ConcessionData concession_1;
+		internal Quest triggerQuest;
+		internal Action<Quest> onQuestCompleted;
+		internal bool closingQuestMenu;
+		internal int state;
+		internal object current;
+		internal ParkSceneTutorial t;
+		private static Func<Quest, bool> isTriggerQuestCompleted;
 
-		public gx(int czy)
+		public KitchenTutorialRoutine(int state)
 		{
-			this.czy = czy;
+			this.state = state;
 		}
 		object IEnumerator<object>.Current
 		{
 			[DebuggerHidden]
 			get
 			{
-				return this.czz;
+				return this.current;
 			}
 		}
 		object IEnumerator.Current
@@ -58,7 +59,7 @@ public partial class ParkSceneTutorial : MonoBehaviour
 			[DebuggerHidden]
 			get
 			{
-				return this.czz;
+				return this.current;
 			}
 		}
 	}
@@ -68,55 +69,55 @@ public partial class ParkSceneTutorial : MonoBehaviour
 	/// steps are done, it shows the hint, then points at the first objective button whose item can be
 	/// submitted.
 	/// </summary>
-	private sealed partial class hr
+	private sealed partial class SubmitItem3TutorialRoutine
 	{
-		public hr(int dhy)
+		public SubmitItem3TutorialRoutine(int state)
 		{
-			this.dhy = dhy;
+			this.state = state;
 		}
 		public bool MoveNext()
 		{
-			int step = this.dhy;
-			this.dhy = -1;
+			int step = this.state;
+			this.state = -1;
 			if (step == 0)
 			{
 				if (!Client.GetBool("tutorialComplete_Tutorial_SubmitItem1") || !Client.GetBool("tutorialComplete_Tutorial_SubmitItem2") || Client.GetBool("tutorialComplete_Tutorial_SubmitItem3") || Client.GetBool("acceptLootQuestCompleted") || Client.GetShowFirstTimeClickOnLooterButton())
 				{
 					return false;
 				}
-				this.dhr = Tutorial.Get("Tutorial_SubmitItem3", this.dia.transform);
-				if (!this.dhr)
+				this.tState = Tutorial.Get("Tutorial_SubmitItem3", this.t.transform);
+				if (!this.tState)
 				{
 					return false;
 				}
-				this.dhr.SetActive(true);
-				this.dhz = 0;
-				this.dhy = 1;
+				this.tState.SetActive(true);
+				this.current = 0;
+				this.state = 1;
 				return true;
 			}
 			if (step == 1)
 			{
 				// Waits, one frame at a time, until the hint is closed.
-				if (this.dhr.tutorialActive)
+				if (this.tState.tutorialActive)
 				{
-					this.dhz = 0;
-					this.dhy = 1;
+					this.current = 0;
+					this.state = 1;
 					return true;
 				}
-				this.dhs = null;
-				this.dht = QuestMenu.Ref.uiObjectives.GetEnumerator();
+				this.buttonToPress = null;
+				this.enumerator1 = QuestMenu.Ref.uiObjectives.GetEnumerator();
 				try
 				{
-					while (this.dht.MoveNext())
+					while (this.enumerator1.MoveNext())
 					{
-						this.dhu = this.dht.Current;
-						this.dhv = this.dhu.FindRecursive("DoObjectiveButton").GetComponent<ObmeliaBtn>();
-						if (this.dhv.gameObject.activeInHierarchy)
+						this.objective = this.enumerator1.Current;
+						this.objectiveButton = this.objective.FindRecursive("DoObjectiveButton").GetComponent<ObmeliaBtn>();
+						if (this.objectiveButton.gameObject.activeInHierarchy)
 						{
-							this.dhw = this.dhv.data2 as ViewableItem;
-							if (QuestManager.IsObjectivesItemReadyToSubmit(QuestMenu.Ref.questDisplayed, this.dhw))
+							this.objectiveItem = this.objectiveButton.data2 as ViewableItem;
+							if (QuestManager.IsObjectivesItemReadyToSubmit(QuestMenu.Ref.questDisplayed, this.objectiveItem))
 							{
-								this.dhs = this.dhv;
+								this.buttonToPress = this.objectiveButton;
 								break;
 							}
 						}
@@ -124,22 +125,22 @@ public partial class ParkSceneTutorial : MonoBehaviour
 				}
 				finally
 				{
-					this.dht.Dispose();
+					this.enumerator1.Dispose();
 				}
-				this.dhx = this.dhr.FindRecursive("Arrow Pointing").gameObject.AddComponent<FollowTransform>();
-				if (this.dhs)
+				this.follow = this.tState.FindRecursive("Arrow Pointing").gameObject.AddComponent<FollowTransform>();
+				if (this.buttonToPress)
 				{
-					this.dhx.toFollow = this.dhs.transform;
+					this.follow.toFollow = this.buttonToPress.transform;
 				}
 				else
 				{
 					UnityEngine.Debug.LogError("Button to press could not be found for Tutorial_SubmitItem3");
-					this.dhr.CompleteAndDestroy();
+					this.tState.CompleteAndDestroy();
 				}
-				this.dhr.buttonsToPress = new List<ObmeliaBtn> { this.dhs };
-				if (dib == null)
+				this.tState.buttonsToPress = new List<ObmeliaBtn> { this.buttonToPress };
+				if (onCompleted == null)
 				{
-					dib = delegate(Tutorial tutt)
+					onCompleted = delegate(Tutorial tutt)
 					{
 						Client.SetBool("tutorialComplete_Tutorial_SubmitItem1", true);
 						Client.SetBool("tutorialComplete_Tutorial_SubmitItem2", true);
@@ -147,14 +148,14 @@ public partial class ParkSceneTutorial : MonoBehaviour
 						ConcessionScript.clickable = true;
 					};
 				}
-				this.dhr.OnCompleted = dib;
+				this.tState.OnCompleted = onCompleted;
 			}
 			return false;
 		}
 		[DebuggerHidden]
 		public void Dispose()
 		{
-			this.dhy = -1;
+			this.state = -1;
 		}
 		[DebuggerHidden]
 		public void Reset()

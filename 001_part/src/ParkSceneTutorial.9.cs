@@ -13,19 +13,19 @@ using UnityEngine;
 
 public partial class ParkSceneTutorial : MonoBehaviour
 {
-    private sealed partial class gx : IDisposable, IEnumerator, IEnumerator<object>
+    private sealed partial class KitchenTutorialRoutine : IDisposable, IEnumerator, IEnumerator<object>
     {
         public bool MoveNext()
         {
             // The resume point is read and then cleared to -1, so an exception or a re-entrant
             // call cannot resume the same step twice. Each yield below writes the next step back
             // before returning.
-            int step = this.czy;
-            this.czy = -1;
+            int step = this.state;
+            this.state = -1;
             if (step == 0)
             {
-                this.czq = Tutorial.Get("Tutorial_Kitchen1", this.daa.transform);
-                if (!this.czq)
+                this.tState = Tutorial.Get("Tutorial_Kitchen1", this.t.transform);
+                if (!this.tState)
                 {
                     return false;
                 }
@@ -35,34 +35,34 @@ public partial class ParkSceneTutorial : MonoBehaviour
                 {
                     UnityEngine.Debug.LogError("Do not show Tutorial_Kitchen1, kitchen tutorial is complete");
                     Client.SetBool("tutorialComplete_Tutorial_Kitchen5", true);
-                    this.czq.CompleteAndDestroy();
+                    this.tState.CompleteAndDestroy();
                     return false;
                 }
-                this.czq.SetActive(false);
-                this.czr = null;
+                this.tState.SetActive(false);
+                this.building = null;
                 // The callback only records the building. The coroutine picks it up by polling in
                 // step 1.
-                this.czs = delegate(ConcessionData aBuilding)
+                this.onFinish = delegate(ConcessionData aBuilding)
                 {
                     if (aBuilding.data["Building Type"] == "Kitchen")
                     {
-                        this.czr = aBuilding;
+                        this.building = aBuilding;
                     }
                 };
-                this.czt = this.daa.mainControl.concessionDatas.GetEnumerator();
+                this.enumerator1 = this.t.mainControl.concessionDatas.GetEnumerator();
                 try
                 {
-                    while (this.czt.MoveNext())
+                    while (this.enumerator1.MoveNext())
                     {
-                        this.czu = this.czt.Current;
+                        this.concession_1 = this.enumerator1.Current;
                         // Only the first kitchen is checked. If it is still under construction,
-                        // the loop stops with czr null and the construction-finished callback
+                        // the loop stops with building null and the construction-finished callback
                         // supplies it later.
-                        if (this.czu.data["Building Type"] == "Kitchen")
+                        if (this.concession_1.data["Building Type"] == "Kitchen")
                         {
-                            if (!this.czu.underConstruction)
+                            if (!this.concession_1.underConstruction)
                             {
-                                this.czr = this.czu;
+                                this.building = this.concession_1;
                             }
                             break;
                         }
@@ -70,62 +70,63 @@ public partial class ParkSceneTutorial : MonoBehaviour
                 }
                 finally
                 {
-                    this.czt.Dispose();
+                    this.enumerator1.Dispose();
                 }
                 // The callback is subscribed even when a finished kitchen was already found. Step
                 // 1 unsubscribes it on the first resume, so it never stays attached past that
                 // point.
-                ConcessionScript.OnConstructionFinishedCallback += this.czs;
+                ConcessionScript.OnConstructionFinishedCallback += this.onFinish;
                 step = 1;
             }
             if (step == 1)
             {
-                if (this.czr == null)
+                if (this.building == null)
                 {
-                    this.czz = null;
-                    this.czy = 1;
+                    this.current = null;
+                    this.state = 1;
                     return true;
                 }
-                ConcessionScript.OnConstructionFinishedCallback -= this.czs;
+                ConcessionScript.OnConstructionFinishedCallback -= this.onFinish;
                 // If the kitchen's character is not owned yet, wait until the unlock notice for
                 // exactly that character ID closes, so the arrow does not appear under the notice.
-                if (Inventory.GetItemQuantity(this.czr.data["Character"]) <= 0)
+                if (Inventory.GetItemQuantity(this.building.data["Character"]) <= 0)
                 {
-                    this.czz = this.daa.StartCoroutine(MenuScript.WaitForMenuCloseCallback(CharacterUnlockedNoticeMenu.Ref, (MenuScript menu) => CharacterUnlockedNoticeMenu.Ref.data != null && CharacterUnlockedNoticeMenu.Ref.data.ID == this.czr.data["Character"]));
-                    this.czy = 2;
+                    this.current = this.t.StartCoroutine(MenuScript.WaitForMenuCloseCallback(CharacterUnlockedNoticeMenu.Ref, (MenuScript menu) => CharacterUnlockedNoticeMenu.Ref.data != null && CharacterUnlockedNoticeMenu.Ref.data.ID == this.building.data["Character"]));
+                    this.state = 2;
                     return true;
                 }
                 step = 2;
             }
             if (step == 2)
             {
-                if (dab == null)
+                if (isTriggerQuestCompleted == null)
                 {
-                    // The predicate is cached in the static dab and built only once, on first use.
-                    dab = (Quest a) => a.questID == KitchenTutQuestTrigger && a.state == QuestState.completed;
+                    // The predicate is cached in the static isTriggerQuestCompleted and built only
+                    // once, on first use.
+                    isTriggerQuestCompleted = (Quest a) => a.questID == KitchenTutQuestTrigger && a.state == QuestState.completed;
                 }
                 // An already completed trigger quest skips the wait. Otherwise the completion
-                // callback sets czv, and it accepts that quest ID in any state.
-                this.czv = this.daa.mainControl.quests.FirstOrDefault(dab);
-                this.czw = delegate(Quest a)
+                // callback sets triggerQuest, and it accepts that quest ID in any state.
+                this.triggerQuest = this.t.mainControl.quests.FirstOrDefault(isTriggerQuestCompleted);
+                this.onQuestCompleted = delegate(Quest a)
                 {
                     if (a.questID == KitchenTutQuestTrigger)
                     {
-                        this.czv = a;
+                        this.triggerQuest = a;
                     }
                 };
-                QuestManager.OnCompletedCallback += this.czw;
+                QuestManager.OnCompletedCallback += this.onQuestCompleted;
                 step = 3;
             }
             if (step == 3)
             {
-                if (this.czv == null)
+                if (this.triggerQuest == null)
                 {
-                    this.czz = null;
-                    this.czy = 3;
+                    this.current = null;
+                    this.state = 3;
                     return true;
                 }
-                QuestManager.OnCompletedCallback -= this.czw;
+                QuestManager.OnCompletedCallback -= this.onQuestCompleted;
                 step = 4;
             }
             if (step == 4)
@@ -134,8 +135,8 @@ public partial class ParkSceneTutorial : MonoBehaviour
                 // arrow would sit over the dialog.
                 if (CharacterDialogMenu.dialogsQueued.Count > 0 || CharacterDialogMenu.Ref.isOpen)
                 {
-                    this.czz = null;
-                    this.czy = 4;
+                    this.current = null;
+                    this.state = 4;
                     return true;
                 }
                 // Any quest-completed popups are closed and their queue dropped so they do not
@@ -148,18 +149,18 @@ public partial class ParkSceneTutorial : MonoBehaviour
                 {
                     QuestCompletedMenu.completedQuestsQueue.Clear();
                 }
-                this.czq.SetActive(true);
+                this.tState.SetActive(true);
                 ddCharacter.clickable = false;
-                this.daa.mainControl.camLookHere(this.czr.sceneObject.transform.position, true, true);
-                this.daa.mainControl.SetCamState(MainControlScript.CamState.NoControl);
-                this.daa.SetupArrowAndDimmerOver3dObj(this.czq, this.czr.sceneObject.transform);
-                this.czx = true;
+                this.t.mainControl.camLookHere(this.building.sceneObject.transform.position, true, true);
+                this.t.mainControl.SetCamState(MainControlScript.CamState.NoControl);
+                this.t.SetupArrowAndDimmerOver3dObj(this.tState, this.building.sceneObject.transform);
+                this.closingQuestMenu = true;
                 QuestMenu.Ref.doNotActivateMenuRootOnOpen = true;
-                // While czx is true, this update keeps closing the quest menu every frame.
-                // Returning false once czx is cleared in step 5 stops the update.
-                this.daa.StartCoroutine(GameUtil.RunUpdate(delegate
+                // While closingQuestMenu is true, this update keeps closing the quest menu every
+                // frame. Returning false once closingQuestMenu is cleared in step 5 stops the update.
+                this.t.StartCoroutine(GameUtil.RunUpdate(delegate
                 {
-                    if (this.czx)
+                    if (this.closingQuestMenu)
                     {
                         if (QuestMenu.Ref.isOpen && !QuestMenu.Ref.closing)
                         {
@@ -169,8 +170,8 @@ public partial class ParkSceneTutorial : MonoBehaviour
                     }
                     return false;
                 }));
-                this.czz = this.daa.StartCoroutine(MenuScript.WaitForMenuOpenCallback(CraftingMenu.Ref, null));
-                this.czy = 5;
+                this.current = this.t.StartCoroutine(MenuScript.WaitForMenuOpenCallback(CraftingMenu.Ref, null));
+                this.state = 5;
                 return true;
             }
             if (step == 5)
@@ -180,19 +181,19 @@ public partial class ParkSceneTutorial : MonoBehaviour
                 CraftingMenu.Ref.ignoreCloseButton = true;
                 CraftingMenu.Ref.ScrollParent.enabled = false;
                 ItemLocateMenu.Ref.doNotActivateMenuRootOnOpen = true;
-                this.daa.mainControl.SetCamState(MainControlScript.CamState.Normal);
-                this.czq.CompleteAndDestroy();
+                this.t.mainControl.SetCamState(MainControlScript.CamState.Normal);
+                this.tState.CompleteAndDestroy();
                 Client.SetBool("tutorialComplete_Tutorial_Kitchen1", false);
-                this.czx = false;
+                this.closingQuestMenu = false;
                 QuestMenu.Ref.doNotActivateMenuRootOnOpen = false;
-                this.czy = -1;
+                this.state = -1;
             }
             return false;
         }
         [DebuggerHidden]
         public void Dispose()
         {
-            this.czy = -1;
+            this.state = -1;
         }
         [DebuggerHidden]
         public void Reset()
@@ -993,25 +994,25 @@ public partial class ParkSceneTutorial : MonoBehaviour
             throw new NotSupportedException();
         }
     }
-    private sealed partial class hr : IDisposable, IEnumerator, IEnumerator<object>
+    private sealed partial class SubmitItem3TutorialRoutine : IDisposable, IEnumerator, IEnumerator<object>
     {
-        internal Tutorial dhr;
-        internal ObmeliaBtn dhs;
-        internal List<Transform>.Enumerator dht;
-        internal Transform dhu;
-        internal ObmeliaBtn dhv;
-        internal ViewableItem dhw;
-        internal FollowTransform dhx;
-        internal int dhy;
-        internal object dhz;
-        internal ParkSceneTutorial dia;
-        private static Action<Tutorial> dib;
+        internal Tutorial tState;
+        internal ObmeliaBtn buttonToPress;
+        internal List<Transform>.Enumerator enumerator1;
+        internal Transform objective;
+        internal ObmeliaBtn objectiveButton;
+        internal ViewableItem objectiveItem;
+        internal FollowTransform follow;
+        internal int state;
+        internal object current;
+        internal ParkSceneTutorial t;
+        private static Action<Tutorial> onCompleted;
         object IEnumerator<object>.Current
         {
             [DebuggerHidden]
             get
             {
-                return this.dhz;
+                return this.current;
             }
         }
         object IEnumerator.Current
@@ -1019,7 +1020,7 @@ public partial class ParkSceneTutorial : MonoBehaviour
             [DebuggerHidden]
             get
             {
-                return this.dhz;
+                return this.current;
             }
         }
     }

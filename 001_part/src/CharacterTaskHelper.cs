@@ -18,7 +18,7 @@ public static class CharacterTaskHelper
         destinationDec = null;
         destinationTrans = null;
         Decoration decoration = null;
-        IEnumerable<Decoration> enumerable = Enumerable.Select(Enumerable.Where(Enumerable.Select(MainControlScript.Instance.decorations, (Decoration decor) => new mr<Decoration, ConcessionScript>(decor, decor.sceneObject ? decor.sceneObject.GetComponent<ConcessionScript>() : null)), (mr<Decoration, ConcessionScript> a) => (a.decor.toolId == destinationID && (a.cd == null || !a.cd.concessionData.underConstruction))), (mr<Decoration, ConcessionScript> a) => a.decor);
+        IEnumerable<Decoration> enumerable = Enumerable.Select(Enumerable.Where(Enumerable.Select(MainControlScript.Instance.decorations, (Decoration decor) => new DecorationAndComponent<Decoration, ConcessionScript>(decor, decor.sceneObject ? decor.sceneObject.GetComponent<ConcessionScript>() : null)), (DecorationAndComponent<Decoration, ConcessionScript> a) => (a.decor.toolId == destinationID && (a.cd == null || !a.cd.concessionData.underConstruction))), (DecorationAndComponent<Decoration, ConcessionScript> a) => a.decor);
         List<Decoration> list = enumerable.ToList();
         // The comparer returns a random result for each pair, so it is not a consistent ordering;
         // it only serves to shuffle which matching decoration gets tried first.

@@ -378,7 +378,7 @@ public class StoreMenuScript : MenuScript
             tabName = "Soft Currency";
         }
 
-        // EN-316 - we need to specify the value and the default value is non procise for iPad and other screen ratios
+        // we need to specify the value and the default value is non procise for iPad and other screen ratios
         if (!useCached)
         {
             ScrollParent.horizontalScrollBar.scrollValue = tabName == "Hard Currency" ? 0f : 0.65f;
@@ -693,7 +693,7 @@ public class StoreMenuScript : MenuScript
         itemGrid.Reposition();
         ScrollParent.ResetPosition();
 
-        // EN-401 - for restoring the scroll position on close
+        // for restoring the scroll position on close
         if (useCached)
         {
             ScrollParent.horizontalScrollBar.scrollValue = scrollValue;
@@ -901,7 +901,7 @@ public class StoreMenuScript : MenuScript
     protected override void CloseNow()
     {
 
-        // EN-401 - saves the scroll position for cached version only
+        // saves the scroll position for cached version only
         if (useCached ){
             scrollValue = ScrollParent.horizontalScrollBar.scrollValue;
         }

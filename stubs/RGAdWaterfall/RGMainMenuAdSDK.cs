@@ -3,7 +3,7 @@ using RGAdWaterfall;
 using RGPlugins.Utilities;
 
 /// <summary>
-/// Global: ParkSceneTutorial.6 names it without importing RGAdWaterfall.Scipt.
+/// Global: ParkSceneTutorial.Start.cs names it without importing RGAdWaterfall.Scipt.
 /// </summary>
 public static class RGMainMenuAdSDK
 {

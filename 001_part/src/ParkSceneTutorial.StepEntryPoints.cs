@@ -65,7 +65,7 @@ public partial class ParkSceneTutorial : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The routine form of Tutorial_SubmitItem3 (ParkSceneTutorial.10.cs): once the first two submit
+	/// The routine form of Tutorial_SubmitItem3 (ParkSceneTutorial.SubmitItem3.cs): once the first two submit
 	/// steps are done, it shows the hint, then points at the first objective button whose item can be
 	/// submitted.
 	/// </summary>

@@ -545,7 +545,7 @@ public class HuntController : MenuController
         // lerpHard 0.5, so the spawn delay sits halfway between the easy and hard values. Clamp01
         // holds it at 1 once spawns pass the threshold. If NumDuckMaxDiff is 0, the division gives
         // infinity or NaN before the clamp.
-        lerpHard= (float)(numDucksSpawned / (float)NumDuckMaxDiff);
+        lerpHard= numDucksSpawned / (float)NumDuckMaxDiff;
         lerpHard = Mathf.Clamp01(lerpHard);
         float curSpawnDelay = Mathf.Lerp(maxSpawnDelayEasy, maxSpawnDelayHard, lerpHard);
         float curMaxAlive = Mathf.Lerp(maxAliveEasy, maxAliveHard, lerpHard);

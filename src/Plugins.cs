@@ -945,7 +945,7 @@ public class Plugins : MonoBehaviour
     public void postLeaderboardScore(string lb_ID, int score)
     {
         Debug.Log("postLeaderboardScore =" + lb_ID + "  score=" + score);
-        PlayGameServices.submitScore(lb_ID, (long)score, string.Empty);
+        PlayGameServices.submitScore(lb_ID, score, string.Empty);
     }
 
     public void showLeaderboardPopup(string lb_ID)

@@ -54,7 +54,7 @@ public class PreserveScale : MonoBehaviour
             }
 
             // Divides by zero if the parent's saved scale was zero.
-            currentModifier = Mathf.Sqrt(currentParentScale / (float)this.parentSavedScale);
+            currentModifier = Mathf.Sqrt(currentParentScale / this.parentSavedScale);
 
             cachedTransform.localScale = savedScale / currentModifier;
 

@@ -410,7 +410,7 @@ public class QuestMenu : MenuScript
         {
             Debug.Log("[QuestMenu.ViewQuest] \n" + quest.data);
         }
-        this.questDisplayed = quest as Quest;
+        this.questDisplayed = quest;
 
         if (!this.isOpen)
         {

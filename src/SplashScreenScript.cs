@@ -341,7 +341,7 @@ public class SplashScreenScript : MonoBehaviour
 
             if (sizeYPxl > Screen.height * 3 / 4)
             {
-                float multiplier = ((float)Screen.height * 3f / 4f) / (float)sizeYPxl;
+                float multiplier = ((float)Screen.height * 3f / 4f) / sizeYPxl;
                 sizeXPxl *= multiplier;
                 sizeYPxl *= multiplier;
             }
@@ -356,7 +356,7 @@ public class SplashScreenScript : MonoBehaviour
 
             if (sizeYPxl > Screen.height * 3 / 4)
             {
-                float multiplier = ((float)Screen.height * 3f / 4f) / (float)sizeYPxl;
+                float multiplier = ((float)Screen.height * 3f / 4f) / sizeYPxl;
                 sizeXPxl *= multiplier;
                 sizeYPxl *= multiplier;
             }

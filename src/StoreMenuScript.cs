@@ -604,7 +604,7 @@ public class StoreMenuScript : MenuScript
                 s.unlocked = 0;
 
                 s.costCurrencyType = ToolHelper.GetCurrencyType( item );
-                s.cost = (int)ToolHelper.GetItemCost(item);
+                s.cost = ToolHelper.GetItemCost(item);
 
                 if(limitsData != null)
                 {
@@ -1194,7 +1194,7 @@ public class StoreMenuScript : MenuScript
             }
         }
 
-        var indexValues = new Dictionary<ViewableItem,int>((int)listToReturn.Count);
+        var indexValues = new Dictionary<ViewableItem,int>(listToReturn.Count);
         for(var i = 0;i<listToReturn.Count;i++)
         {
             indexValues.Add(listToReturn[i],i);

@@ -328,9 +328,9 @@ public class PathNodesManager : MonoBehaviour {
 	}
 
 	public static Vector3 GetGridCoord ( Vector3 worldPos ) {
-		worldPos.x = worldPos.x.RoundToNearestInterval ( 3 );
+		worldPos.x = worldPos.x.RoundToNearestInterval ( PathNode.pathNodeSize );
 		worldPos.y = 0;
-		worldPos.z = worldPos.z.RoundToNearestInterval ( 3 );
+		worldPos.z = worldPos.z.RoundToNearestInterval ( PathNode.pathNodeSize );
 		return worldPos;
 	}
 
@@ -415,14 +415,14 @@ public class PathNodesManager : MonoBehaviour {
 			// Cells are tried in this fixed order, so back and left neighbours win over forward
 			// and right ones when several are free.
 			Vector3[] search_order = new Vector3[] {
-				origin + Vector3.back*3,
-				origin + Vector3.left*3,
-				origin + Vector3.back*3 + Vector3.left*3,
-				origin + Vector3.back*3 + Vector3.right*3,
-				origin + Vector3.right*3,
-				origin + Vector3.forward*3,
-				origin + Vector3.forward*3 + Vector3.left*3,
-				origin + Vector3.forward*3 + Vector3.right*3
+				origin + Vector3.back*PathNode.pathNodeSize,
+				origin + Vector3.left*PathNode.pathNodeSize,
+				origin + Vector3.back*PathNode.pathNodeSize + Vector3.left*PathNode.pathNodeSize,
+				origin + Vector3.back*PathNode.pathNodeSize + Vector3.right*PathNode.pathNodeSize,
+				origin + Vector3.right*PathNode.pathNodeSize,
+				origin + Vector3.forward*PathNode.pathNodeSize,
+				origin + Vector3.forward*PathNode.pathNodeSize + Vector3.left*PathNode.pathNodeSize,
+				origin + Vector3.forward*PathNode.pathNodeSize + Vector3.right*PathNode.pathNodeSize
 			};
 
 			//check neighbour cells for an empty one
@@ -546,10 +546,10 @@ public class PathNodesManager : MonoBehaviour {
 
 		Vector3 dropPos = GetGridCoord ( lastNode.sceneObject.transform.position );
 		Vector3[] arrowPos = new Vector3[] {
-			dropPos + (Vector3.forward * 3f),
-			dropPos + (Vector3.right * 3f),
-			dropPos + (Vector3.back * 3f),
-			dropPos + (Vector3.left * 3f)
+			dropPos + (Vector3.forward * PathNode.pathNodeSize),
+			dropPos + (Vector3.right * PathNode.pathNodeSize),
+			dropPos + (Vector3.back * PathNode.pathNodeSize),
+			dropPos + (Vector3.left * PathNode.pathNodeSize)
 		};
 
 		for ( int i=0; i<arrowPos.Length; i++ ) {
@@ -788,16 +788,16 @@ public class PathNodesManager : MonoBehaviour {
 				int arrowName = go.name.Replace("Arrow", string.Empty).Int ( );
 				switch ( arrowName ) {
 				case 0:
-					nodePos = GetGridCoord ( nodePos + ( Vector3.forward * 3f ) );
+					nodePos = GetGridCoord ( nodePos + ( Vector3.forward * PathNode.pathNodeSize ) );
 					break;
 				case 1:
-					nodePos = GetGridCoord ( nodePos + ( Vector3.right * 3f ) );
+					nodePos = GetGridCoord ( nodePos + ( Vector3.right * PathNode.pathNodeSize ) );
 					break;
 				case 2:
-					nodePos = GetGridCoord ( nodePos + ( Vector3.back * 3f ) );
+					nodePos = GetGridCoord ( nodePos + ( Vector3.back * PathNode.pathNodeSize ) );
 					break;
 				case 3:
-					nodePos = GetGridCoord ( nodePos + ( Vector3.left * 3f ) );
+					nodePos = GetGridCoord ( nodePos + ( Vector3.left * PathNode.pathNodeSize ) );
 					break;
 				default:
 					Debug.LogError ( "Unknown arrow button pressed: " + go.name, go );
@@ -905,7 +905,7 @@ public class PathNodesManager : MonoBehaviour {
 			Vector3 worldPos = GetGridCoord ( node.sceneObject.transform.position );
 			// While dragging, the node is only re-snapped after it moves more than 3 units (one
 			// cell) since the last snap; a release always snaps.
-			if ( cc.state == ClickControllerScript.ClickStates.Released || cc.state == ClickControllerScript.ClickStates.ReleasedOff || Vector3.Distance ( node.sceneObject.transform.position, lastDragNodePos ) > 3 ) {
+			if ( cc.state == ClickControllerScript.ClickStates.Released || cc.state == ClickControllerScript.ClickStates.ReleasedOff || Vector3.Distance ( node.sceneObject.transform.position, lastDragNodePos ) > PathNode.pathNodeSize ) {
 				if ( PlacePathAtCoord ( node, GetGridCoord ( worldPos ) ) ) {
 					if ( cc.state != ClickControllerScript.ClickStates.Dragging )
 						DeactivateOverlappingNodes ( );//otherwise freaks out everything
@@ -1017,7 +1017,7 @@ public class PathNodesManager : MonoBehaviour {
 				tempNodes.RemoveAt ( tempNodes.Count - 1 );
 				RefreshLastNode ( );
 				DeactivateOverlappingNodes ( );
-			} else if ( Vector3.Distance ( maybenewnode, lastNodePos ) == 3 && CanPlacePathAtCoord ( maybenewnode ) ) {
+			} else if ( Vector3.Distance ( maybenewnode, lastNodePos ) == PathNode.pathNodeSize && CanPlacePathAtCoord ( maybenewnode ) ) {
 				if ( debug )
 					Debug.Log ( Time.realtimeSinceStartup + "\t" + string.Format ( "[{0}] create new node from drag at {1}", "PathNodesManager.Update_continuousPlacement", maybenewnode ) );
 					

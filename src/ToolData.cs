@@ -475,9 +475,6 @@ public class GenericEditor : MonoBehaviour {
 			if (!allGroups.TryGetValue(categoryName, out group)) {
 				group = new List<ViewableItem>();
 				foreach( ViewableDictionary smallGroup in fullGroup.ItemDictByID.Values ) {
-					if( group == null ) {
-						group = new List<ViewableItem>();
-					}
 					group.Add( ( GetItem( smallGroup.UniqueID ) ) );
 				}
 				// A group with no items caches an empty list.

@@ -543,12 +543,11 @@ public class ToolHelper
         else
         {
             ViewableItem building = GenericEditor.GetItem (item["Building"]);
-            // Unlike the shared version, this does not check that the building resolved, so the
-            // building id must exist in the catalog.
-            if (!System.String.IsNullOrEmpty(building["Display Name Plural"]))
+            // As in the shared version, a building id that does not resolve adds no building name.
+            if (building && !System.String.IsNullOrEmpty(building["Display Name Plural"]))
             {
                 buffName += building["Display Name Plural"];
-            } else
+            } else if (building)
             {
                 buffName = buffName + building["Display Name"] + "s";
             }

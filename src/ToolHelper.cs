@@ -544,12 +544,15 @@ public class ToolHelper
         {
             ViewableItem building = GenericEditor.GetItem (item["Building"]);
             // As in the shared version, a building id that does not resolve adds no building name.
-            if (building && !System.String.IsNullOrEmpty(building["Display Name Plural"]))
+            if (building)
             {
-                buffName += building["Display Name Plural"];
-            } else if (building)
-            {
-                buffName = buffName + building["Display Name"] + "s";
+                if (!System.String.IsNullOrEmpty(building["Display Name Plural"]))
+                {
+                    buffName += building["Display Name Plural"];
+                } else
+                {
+                    buffName = buffName + building["Display Name"] + "s";
+                }
             }
         }
         return buffName;
